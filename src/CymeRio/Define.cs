@@ -1,0 +1,8 @@
+/*
+ * Declares an empty Define class in the CymeRio namespace.
+ */
+using UnityEngine;
+namespace CymeRio{
+	public class Define {
+	}
+} 

@@ -1,0 +1,11 @@
+/*
+ * Declares FoundMode in CymeRio with two choices, fast and stable.
+ */
+namespace CymeRio
+{
+    public enum FoundMode
+    {
+        fast,
+        stable
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class Test : MonoBehaviour
+{
+    public float speed= 0.1f;
+    public float smoothTime= 0.3f;
+    public Quaternion rots;
+    public Vector3 ea;
+    public Vector3 from, to;
+    void Start()
+    {
+        getQ();
+        InvokeRepeating("ram", .5f, .5f);
+    }
+
+    void ram()
+    {
+        ea.x = Random.Range(0, 100);
+        to = ea;
+    }
+
+
+    void getQ()
+    {
+        rots = transform.rotation;
+        ea = transform.localEulerAngles;
+    }
+
+    void Update()
+    {
+
+    }
+
+    void LateUpdate()
+    {
+        from = transform.localEulerAngles;
+        Vector3 _currentVelocity=Vector3.zero;
+        transform.localEulerAngles= Vector3.SmoothDamp(from,to,ref _currentVelocity,smoothTime);
+    }
+}

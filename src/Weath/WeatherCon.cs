@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Weath
+{
+    public class WeatherCon : MonoBehaviour
+    {
+        public Text Clock;
+        public Text Date;
+
+        public GameObject[] weath;
+        int year;
+        int mouth;
+        int day;
+        int hour;
+        int Minute;
+
+
+        void Start()
+        {
+
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+            year = System.DateTime.Now.Year;
+            mouth = System.DateTime.Now.Month;
+            day = System.DateTime.Now.Day;
+            hour = System.DateTime.Now.Hour;
+            Minute = System.DateTime.Now.Minute;
+
+            Date.text = string.Format("{0:D4}/{1:D2}/{2:D2}", year, mouth, day);
+            Clock.text = string.Format("{0:D2}:{1:D2}", hour, Minute);
+        }
+
+    }
+}
