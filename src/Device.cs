@@ -236,7 +236,7 @@ public class Device : MonoBehaviour {
     private static void HandlerARDialogCloseButtonClick()
     {
 
-        UIButtonMgr.eventOnFixCloseaudioButtonClick -= HandlerARDialogCloseButtonClick;
+        UIButtonMgr.eventOnARDialogClose -= HandlerARDialogCloseButtonClick;
 
 
         if (entry != null)

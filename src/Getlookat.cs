@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-public enum ImgShowType { 椭圆, 矩形 }
 public class Getlookat : MonoBehaviour
 {
     public GameObject self;//当前主体，主人

@@ -23,6 +23,7 @@ public class ResetActive : MonoBehaviour {
     {
         // Deactivating first means OnActive also re-enables objects that were already active, so
         // both their OnDisable and OnEnable run.
+        ResetGame = true;
         OffActive();
         OnActive();   
     }
@@ -39,7 +40,6 @@ public class ResetActive : MonoBehaviour {
     }
     public void OffActive()
     {
-        ResetGame = true;
         for (int i = 0; i < ActiveObj.Count; i++)
         {
             if (ActiveObj[i] != null)

@@ -715,7 +715,7 @@ public class UIButtonMgr : MonoBehaviour
         setActive(progress_P, toActive);
         setActive(progress_L, toActive);
     }
-    public void setCommonProgressText(String txt)
+    public void setCommonProgressText(String txt = "")
     {
         progress_P.text = txt;
         progress_L.text = txt;
@@ -900,6 +900,7 @@ public class UIButtonMgr : MonoBehaviour
         dialogImgPlane.transform.localPosition = new Vector3(0, -0.01f, 0);
         dialogImgPlane.transform.localScale = new Vector3(oldScale.x, oldScale.y, newZ);
         dialogImgPlane.GetComponent<MeshRenderer>().enabled = false;
+        loadImage(dialogImgPlane, cloneImageTargetBH);
 
         if (done != null)
             done(Util.DONE_COMPLETE);

@@ -41,7 +41,7 @@ namespace BasketBall
                 aud.Play();
 
                 //ボールを2秒後に消去する
-                Destroy(other, 2.0f);
+                Destroy(other.gameObject, 2.0f);
             }
         }
     }

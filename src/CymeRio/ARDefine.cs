@@ -40,9 +40,9 @@ namespace CymeRio
         public string keyName;
         public EasyAR.ImageTrackerBehaviour trackerBehaviour;
         public CymeRioImageTargetBehaviour imageTargetBehaviour;
-        public ARModel model;
+        public A model;
 
-        public AREntry(string uid, string keyName, EasyAR.ImageTrackerBehaviour trackerBehaviour, CymeRioImageTargetBehaviour imageTargetBehaviour, ARModel model)
+        public AREntry(string uid, string keyName, EasyAR.ImageTrackerBehaviour trackerBehaviour, CymeRioImageTargetBehaviour imageTargetBehaviour, A model)
         {
             this.uid = uid;
             this.keyName = keyName;

@@ -221,7 +221,7 @@ namespace CymeRio{
 		}
 
 		private void HandlerARDialogCloseButtonClick(){
-			UIButtonMgr.eventOnFixCloseaudioButtonClick -= HandlerARDialogCloseButtonClick;
+			UIButtonMgr.eventOnARDialogClose -= HandlerARDialogCloseButtonClick;
 			if(entry!=null){
 				entry.imageTargetBehaviour.OnQRcodeTargetLost(entry.imageTargetBehaviour);
 			}

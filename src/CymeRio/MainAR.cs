@@ -112,7 +112,7 @@ namespace CymeRio
 
             if (ChangeScene.isMultiScene)
             {
-                CymeRio.Device.processScene4Android();
+                Device.processScene4Android();
             }
 
             initMask();
@@ -129,7 +129,7 @@ namespace CymeRio
                 ARBuilder.Instance.RecorderBehaviour.StatusUpdate += Util.OnRecorderUpdate;
             }
             maintrackerbh = mainTracker.GetComponent<ImageTrackerBehaviour>();
-            CymeRio.Device.processLaunchParamAndroid();
+            Device.processLaunchParamAndroid();
             Util.refreshDeviceInfo();
 
            

@@ -86,13 +86,14 @@ namespace LeaveWall
                         {
                             PC = ispc;
                             target.transform.position = hit.point;
-                            for (int i = 2; i < target.GetComponentsInChildren<Transform>().Length; i++)
+                            Transform[] strokes = target.GetComponentsInChildren<Transform>();
+                            for (int i = 2; i < strokes.Length; i++)
                             {
-                                target.GetComponentsInChildren<Transform>()[i].parent = transform;
+                                strokes[i].parent = transform;
                             }
-                            if(target.GetComponentsInChildren<Transform>().Length >= 2)
+                            if(strokes.Length >= 2)
                             {
-                                target.GetComponentsInChildren<Transform>()[1].parent = transform;
+                                strokes[1].parent = transform;
                             }
                             Destroy(target);
                             target = null;

@@ -20,6 +20,8 @@ namespace SpringSpell
     {
         public static WebApiCon instance;
         public string BackWord;
+        //ip+端口+地址
+        public string baseURL = @"http://webapi.xfyun.cn/v1/service/v1/ocr/handwriting";
         // Use this for initialization
         void Start()
         {
@@ -81,9 +83,7 @@ namespace SpringSpell
             //转换为字符串
             string file_str = Convert.ToBase64String(file);
             //拼接器编码后的二进制数据
-            string test = "image=" + file_str;
-            //ip+端口+地址
-            string baseURL = @"http://webapi.xfyun.cn/v1/service/v1/ocr/handwriting";
+            string test = "image=" + Uri.EscapeDataString(file_str);
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(baseURL);
             // 封装请求头信息
