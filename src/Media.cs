@@ -319,7 +319,7 @@ public class Media : MonoBehaviour {
     {
         // Hashing url plus version gives each version its own file, so versions 2 and 3 of one url
         // map to different names; the url's own file name follows the dash.
-        return getLocalCachePath() + "/" + (url + version).GetHashCode() + "-" + Path.GetFileName(url);
+        return getLocalCachePath() + "/" + CymeRio.Util.GetHashCode(url + version) + "-" + Path.GetFileName(url);
     }
 
     private static bool CheckFileOutOfDate(string filePath, long expireHours)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using CymeRio;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using System;
 
 public class UIButtonMgr : MonoBehaviour

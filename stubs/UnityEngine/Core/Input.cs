@@ -1,0 +1,178 @@
+// Stand-in of the Unity engine: Time, Input (fed by the host, latched once per frame) and Screen.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        // the host's clock: the sum of the frames' unscaled times
+        public static float realtimeSinceStartup => unscaledTime;
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        internal static void Advance(float dt)
+        {
+            unscaledDeltaTime = dt; deltaTime = dt * timeScale;
+            time += deltaTime; unscaledTime += dt; frameCount++;
+        }
+        internal static void ResetState() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2
+    }
+
+    public class Gyroscope
+    {
+        internal Quaternion m_Attitude = Quaternion.identity;
+        public bool enabled { get; set; }
+        public Quaternion attitude => enabled ? m_Attitude : Quaternion.identity;
+    }
+
+    public static class Input
+    {
+        internal static Vector3 s_ReqMouse;
+        internal static readonly bool[] s_ReqButtons = new bool[3];
+        internal static bool s_ReleaseNext, s_Fresh = true;
+        internal static readonly HashSet<KeyCode> s_ReqKeys = new HashSet<KeyCode>();
+        internal static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+        internal static Touch[] s_ReqTouches = new Touch[0];
+        static Vector3 s_Mouse, s_PrevMouse;
+        static bool[] s_Cur = new bool[3], s_Prev = new bool[3];
+        static HashSet<KeyCode> s_CurKeys = new HashSet<KeyCode>(), s_PrevKeys = new HashSet<KeyCode>();
+        static Touch[] s_Touches = new Touch[0];
+        static Gyroscope s_Gyro = new Gyroscope();
+
+        public static Vector3 mousePosition => s_Mouse;
+        public static bool GetMouseButton(int button) { return s_Cur[button]; }
+        public static bool GetMouseButtonDown(int button) { return s_Cur[button] && !s_Prev[button]; }
+        public static bool GetMouseButtonUp(int button) { return !s_Cur[button] && s_Prev[button]; }
+
+        public static int touchCount => s_Touches.Length;
+        public static Touch[] touches => (Touch[])s_Touches.Clone();
+        public static Touch GetTouch(int index) { return s_Touches[index]; }
+
+        public static bool GetKey(KeyCode key) { return key >= KeyCode.Mouse0 ? GetMouseButton(key - KeyCode.Mouse0) : s_CurKeys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return key >= KeyCode.Mouse0 ? GetMouseButtonDown(key - KeyCode.Mouse0) : s_CurKeys.Contains(key) && !s_PrevKeys.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return key >= KeyCode.Mouse0 ? GetMouseButtonUp(key - KeyCode.Mouse0) : !s_CurKeys.Contains(key) && s_PrevKeys.Contains(key); }
+        public static bool GetKey(string name) { return GetKey(Key(name)); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(Key(name)); }
+        static KeyCode Key(string name)
+        {
+            string n = name.Trim().ToLowerInvariant();
+            if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
+            if (n.Length == 1 && char.IsDigit(n[0])) return KeyCode.Alpha0 + (n[0] - '0');
+            if (Enum.TryParse(n, true, out KeyCode k)) return k;
+            throw new ArgumentException("Input Key named: " + name + " is unknown");
+        }
+
+        // axes the host set win; otherwise mouse motion (sensitivity 0.1) and arrow/WASD keys
+        public static float GetAxis(string axisName)
+        {
+            if (s_Axes.TryGetValue(axisName, out float v)) return v;
+            switch (axisName)
+            {
+                case "Mouse X": return (s_Mouse.x - s_PrevMouse.x) * 0.1f;
+                case "Mouse Y": return (s_Mouse.y - s_PrevMouse.y) * 0.1f;
+                case "Horizontal": return Keys(KeyCode.RightArrow, KeyCode.D) - Keys(KeyCode.LeftArrow, KeyCode.A);
+                case "Vertical": return Keys(KeyCode.UpArrow, KeyCode.W) - Keys(KeyCode.DownArrow, KeyCode.S);
+            }
+            return 0f;
+        }
+        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+        static float Keys(KeyCode a, KeyCode b) { return s_CurKeys.Contains(a) || s_CurKeys.Contains(b) ? 1f : 0f; }
+
+        public static Vector3 acceleration { get; internal set; }
+        public static Gyroscope gyro => s_Gyro;
+
+        internal static void Latch(float dt)
+        {
+            s_PrevMouse = s_Fresh ? s_ReqMouse : s_Mouse; s_Mouse = s_ReqMouse; s_Fresh = false;
+            (s_Prev, s_Cur) = (s_Cur, s_Prev); Array.Copy(s_ReqButtons, s_Cur, 3);
+            if (s_ReleaseNext) { s_ReleaseNext = false; s_ReqButtons[0] = false; }
+            (s_PrevKeys, s_CurKeys) = (s_CurKeys, s_PrevKeys); s_CurKeys.Clear(); s_CurKeys.UnionWith(s_ReqKeys);
+            // phases and deltas come from comparing the host's touches with last frame's, by fingerId
+            var list = new List<Touch>();
+            foreach (Touch t in s_ReqTouches)
+            {
+                int k = Array.FindIndex(s_Touches, o => o.fingerId == t.fingerId && o.phase != TouchPhase.Ended);
+                Touch n = t;
+                n.deltaTime = dt; n.tapCount = Math.Max(1, t.tapCount);
+                n.deltaPosition = k < 0 ? Vector2.zero : t.position - s_Touches[k].position;
+                n.phase = k < 0 ? TouchPhase.Began : n.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+                list.Add(n);
+            }
+            foreach (Touch o in s_Touches)
+                if (o.phase != TouchPhase.Ended && !Array.Exists(s_ReqTouches, t => t.fingerId == o.fingerId))
+                {
+                    Touch e = o; e.phase = TouchPhase.Ended; e.deltaPosition = Vector2.zero; e.deltaTime = dt; list.Add(e);
+                }
+            s_Touches = list.ToArray();
+        }
+
+        internal static void ResetState()
+        {
+            s_ReqMouse = s_Mouse = s_PrevMouse = Vector3.zero; s_Fresh = true; s_ReleaseNext = false;
+            Array.Clear(s_ReqButtons, 0, 3); Array.Clear(s_Cur, 0, 3); Array.Clear(s_Prev, 0, 3);
+            s_ReqKeys.Clear(); s_CurKeys.Clear(); s_PrevKeys.Clear(); s_Axes.Clear();
+            s_ReqTouches = new Touch[0]; s_Touches = new Touch[0];
+            acceleration = Vector3.zero; s_Gyro = new Gyroscope();
+        }
+    }
+
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        internal static int s_Width = 1080, s_Height = 1920;
+        static ScreenOrientation s_Orientation = ScreenOrientation.Portrait;
+
+        public static int width => s_Width;
+        public static int height => s_Height;
+        public static bool fullScreen { get; set; } = true;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        // turning the screen to portrait or landscape swaps its sides when they do not fit
+        public static ScreenOrientation orientation
+        {
+            get { return s_Orientation; }
+            set
+            {
+                s_Orientation = value;
+                bool portrait = value == ScreenOrientation.Portrait || value == ScreenOrientation.PortraitUpsideDown;
+                bool landscape = value == ScreenOrientation.LandscapeLeft || value == ScreenOrientation.LandscapeRight;
+                if ((portrait && s_Width > s_Height) || (landscape && s_Height > s_Width)) (s_Width, s_Height) = (s_Height, s_Width);
+            }
+        }
+        internal static void Set(int w, int h, ScreenOrientation o) { s_Width = w; s_Height = h; s_Orientation = o; }
+        internal static void ResetState() { Set(1080, 1920, ScreenOrientation.Portrait); fullScreen = true; sleepTimeout = SleepTimeout.SystemSetting; }
+    }
+}
