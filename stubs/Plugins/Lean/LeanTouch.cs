@@ -69,7 +69,7 @@ namespace Lean
 
         protected void Update()
         {
-            if (owner == null) owner = this;
+            if (owner == null) { owner = this; Fingers.Clear(); }
             if (owner != this) return;
             var seen = new List<LeanFinger>();
             var up = new List<LeanFinger>();

@@ -68,9 +68,9 @@ namespace UnityEngine
             if (repeatRate <= 0.00001f) { Debug.LogError("Invoke repeat rate has to be larger than 0.00001F)"); return; }
             Engine.AddInvoke(this, methodName, time, repeatRate);
         }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.mb == this); }
-        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.mb == this && i.name == methodName); }
-        public bool IsInvoking() { return Engine.invokes.Exists(i => i.mb == this); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.mb == this && i.name == methodName); }
+        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName ?? ""); }
+        public bool IsInvoking() { return Engine.invokes.Exists(i => !i.dead && ReferenceEquals(i.mb, this)); }
+        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => !i.dead && ReferenceEquals(i.mb, this) && i.name == methodName); }
     }
 }

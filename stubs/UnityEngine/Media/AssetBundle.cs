@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: AssetBundle in a stand-in format (JSON {"assets":["name",...],"scenes":["name",...]}) and Resources (blank placeholders).
+// Stand-in of the Unity engine: AssetBundle in a stand-in format (JSON {"assets":["name",...],"scenes":["name",...]}; the scripts read only assets) and Resources (blank placeholders).
 using System;
 using System.Collections.Generic;
 using System.IO;
