@@ -94,7 +94,7 @@ namespace CymeRio
                 local_ARData.loop(delegate(int i,string uid,ARData ardata) {
                     Util.logText("装载本地数据allardata for uid:" + uid);
                     if(!string.IsNullOrEmpty(uid)){
-                        Util.mainar.initARData(uid, ardata);
+                        Util.mainar.initARData(uid, ardata, null, true);
                     }
                     Util.loadedMap.put(uid, uid);
                 });

@@ -248,6 +248,7 @@ namespace CymeRio
 			// the clone's events.
 			GameObject clone = (GameObject)GameObject.Instantiate (behaviour.gameObject, Util.mainar.center);
 			CymeRioImageTargetBehaviour bh = clone.GetComponent<CymeRioImageTargetBehaviour>();
+			clone.SetActive (true);
 
 			IARes[] iares = clone.GetComponentsInChildren<IARes> ();
 			foreach (IARes ares in iares) {
@@ -262,7 +263,6 @@ namespace CymeRio
 			// stops its Start from deactivating it.
 			bh.hasZhuni = false;
 			bh.hideSelfOnStart = false;
-			clone.SetActive (true);
 			outclone = bh;
 			// Whatever state the dialog reports, the clone is reactivated one second later.
 			UIButtonMgr.showARDialog (behaviour, bh, (int state) => {

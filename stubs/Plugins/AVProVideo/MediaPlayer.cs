@@ -22,9 +22,9 @@ namespace RenderHeads.Media.AVProVideo
         public bool m_AutoStart = true;
         public MediaPlayerEvent Events { get; } = new MediaPlayerEvent();
         public IMediaInfo Info { get { return info; } }
-        MediaInfo info = new MediaInfo();
-        WWW www;
-        string file;
+        [NonSerialized] MediaInfo info = new MediaInfo();
+        [NonSerialized] WWW www;
+        [NonSerialized] string file;
 
         // The file is read, or the URL fetched, and the events raised in a later Update.
         public bool OpenVideoFromFile(FileLocation location, string path, bool autoPlay = true)

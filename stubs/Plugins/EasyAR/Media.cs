@@ -12,7 +12,7 @@ namespace EasyAR
         public event Action<RecorderBaseBehaviour, Status, string> StatusUpdate;
         public bool IsRecording { get; private set; }
         public int FrameCount { get; private set; }
-        readonly Queue<KeyValuePair<Status, string>> pending = new Queue<KeyValuePair<Status, string>>();
+        [NonSerialized] readonly Queue<KeyValuePair<Status, string>> pending = new Queue<KeyValuePair<Status, string>>();
 
         // Status changes reach StatusUpdate in the next Update.
         public void StartRecord() { IsRecording = true; FrameCount = 0; pending.Enqueue(new KeyValuePair<Status, string>(Status.Started, "started")); }

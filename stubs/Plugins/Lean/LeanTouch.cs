@@ -92,12 +92,12 @@ namespace Lean
             foreach (var f in Fingers) if (!seen.Contains(f)) up.Add(f);
             foreach (var f in seen)
                 if (f.DeltaScreenPosition != Vector2.zero && OnFingerDrag != null) OnFingerDrag(f);
+            Fingers.RemoveAll(up.Contains);
             foreach (var f in up)
             {
                 bool tap = f.Age <= TapThreshold && Vector2.Distance(f.ScreenPosition, f.StartScreenPosition) < TapDistance;
                 if (tap && OnFingerTap != null) OnFingerTap(f);
             }
-            Fingers.RemoveAll(up.Contains);
         }
 
         static LeanFinger Find(int index) { return Fingers.Find(f => f.Index == index); }

@@ -15,7 +15,7 @@ public class UniWebView : MonoBehaviour
     public string url;
     public bool IsShown;
     public string PageText { get; private set; }
-    WWW www;
+    [System.NonSerialized] WWW www;
 
     void Awake() { if (!OpenViews.Contains(this)) OpenViews.Add(this); }
     void OnDestroy() { OpenViews.Remove(this); }

@@ -135,11 +135,22 @@ namespace UnityEngine
                 {
                     // the engine's own bookkeeping is set up by the clone itself
                     if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(GameObject)) continue;
+                    bool script = t.Assembly != typeof(Object).Assembly;
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!skipNonSerialized || !f.IsDefined(typeof(NonSerializedAttribute), false)) list.Add(f);
+                        if ((!skipNonSerialized || !f.IsDefined(typeof(NonSerializedAttribute), false))
+                            // a script's field is copied only where Unity serializes it; the rest keep their initial values
+                            && (!script || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && Serialized(f.FieldType)))) list.Add(f);
                 }
                 return s_Fields[(type, skipNonSerialized)] = list.ToArray();
             }
+        }
+
+        static bool Serialized(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly) return true;
+            if (t.IsArray) return t.GetArrayRank() == 1 && Serialized(t.GetElementType());
+            if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0]);
+            return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !(t.Namespace ?? "").StartsWith("System");
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map, bool skipNonSerialized)
