@@ -145,6 +145,7 @@ public static class MainARScene
         var go = new GameObject("UIButtonMgr");
         var ui = go.AddComponent<UIButtonMgr>();
         ui.picaudio = go.AddComponent<AudioSource>();
+        ui.picaudio.clip = Resources.Load<AudioClip>("shutter");
         ui.dialogImgPlane = dialogPlane;
         ui.mask = new GameObject("mask").AddComponent<SpriteRenderer>();
         ui.p240 = BlankSprite("p240", 16); ui.p480 = BlankSprite("p480", 16); ui.p720 = BlankSprite("p720", 16);
