@@ -118,6 +118,14 @@ namespace Tests.Scanner
             Run(3.2f);
             Assert.True(UIButtonMgr.isInDialogMode);
             Assert.Equal("1612138000000000104(Clone)", p.center.GetChild(0).name);
+            Run(1.1f);
+            S2.TapIcon(p.center.GetChild(0).GetComponentInChildren<AWebResBehaviour>(true));
+            Assert.True(Until(() => View() != null));
+            UniWebView.CloseAll();
+            Press("dialogclose_P");
+            Run(0.5f);
+            Assert.False(UIButtonMgr.isInDialogMode);
+            Assert.Null(CloseHandlers());
         }
     }
 }

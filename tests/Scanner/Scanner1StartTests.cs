@@ -45,6 +45,8 @@ namespace Tests.Scanner
             p = Start(dir, online: false, until: () => Util.uidMap.size() == 12);
             Assert.Equal(12, Util.uidMap.size());
             Assert.Equal("网络未链接,请检查。", p.ui.hint_P.text);
+            // cache names are the same in every process, so a later run finds the files
+            Assert.EndsWith("/artemp/-1432849362-a.png", Util.getLocalCachedFilePath("http://h/a.png", 1));
         }
 
         [Fact]

@@ -108,6 +108,7 @@ namespace Tests.Scanner
             Assert.False(UIButtonMgr.isInDialogMode || Target(Map).isQRCodeFound);
             Assert.Equal(0, p.center.childCount);
             Assert.False(p.ui.dialogclose_P.gameObject.activeSelf);
+            Assert.Null(CloseHandlers());
         }
 
         static Transform p0() => MainARScene.Parts.center.childCount == 0 ? null : MainARScene.Parts.center.GetChild(0).Find("dialogImgPlane(Clone)");

@@ -92,5 +92,8 @@ namespace Tests.Scanner
         public static void Press(string name) => UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == name).onClick.Invoke();
 
         public static void Show(string marker) => ARHost.ShowImage(Marker(marker));
+
+        // the handlers left on UIButtonMgr's dialog-close event
+        public static Delegate CloseHandlers() => (Delegate)typeof(UIButtonMgr).GetField("eventOnARDialogClose", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
     }
 }
