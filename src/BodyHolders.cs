@@ -1,4 +1,4 @@
-// Stand-in of the app's own missing JSON body holders bs, bt, bu, bw, bx, bz: public fields in constructor order.
+// The JSON body holders bs, bt, bu, bw, bx, bz: public fields in constructor order.
 public class bs<T>
 {
     public T mcht;

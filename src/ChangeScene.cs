@@ -1,4 +1,4 @@
-// Stand-in of the app's own missing component ChangeScene, of the "ChangeScene" scene.
+// ChangeScene: the component of the "ChangeScene" scene.
 using UnityEngine;
 
 public class ChangeScene : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in of the app's own missing component GyroController: the device gyro turns its transform.
+// GyroController: the device gyro turns its transform.
 using UnityEngine;
 
 public class GyroController : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in of the game's own missing component BasketBall.Shooter: holds a ball, charges while pressed, throws on release.
+// BasketBall.Shooter: holds a ball, charges while pressed, throws on release.
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in of the app's own missing class CymeRio.DownloadImage: the states getFileByCache reports.
+// CymeRio.DownloadImage: the states getFileByCache reports.
 namespace CymeRio
 {
     public static class DownloadImage

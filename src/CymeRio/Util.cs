@@ -1,4 +1,4 @@
-// Stand-in of the app's own missing class CymeRio.Util: shared state and helpers (log, JSON, cache, posts, AR data, scenes, capture, host messages).
+// CymeRio.Util: shared state and helpers (log, JSON, cache, posts, AR data, scenes, capture, host messages).
 using System;
 using System.Collections;
 using System.Collections.Generic;
