@@ -14,20 +14,13 @@ public class MainARParts
 {
     public MainAR mainAR;
     public UIButtonMgr ui;
-    public Camera camera;
-    public PostProcess postProcess;
     public CameraDeviceBehaviour cameraDevice;
-    public ARCameraBehaviour arCamera;
     public ImageTrackerBehaviour tracker;
     public CymeRioBarCodeBehaviour qrScanner;
     public RecorderBehaviour recorder;
-    public LeanTouch leanTouch;
-    public Device device;
     public DeviceConnector deviceConnector;
-    public SceneMgr sceneMgr;
     public GameObject allARdata, slamScene, slamSceneTacker;
     public Transform center, fixPoint;
-    public GameObject imageTargetPrefab, imageAResPrefab, videoAResPrefab, iconSpritePrefab, dialogImgPlanePrefab;
 }
 
 public static class MainARScene
@@ -75,9 +68,9 @@ public static class MainARScene
         var cam = new GameObject("ARCamera") { tag = "MainCamera" };
         cam.transform.position = new Vector3(0, 2, 0);
         cam.transform.rotation = Quaternion.Euler(90, 0, 0);
-        p.camera = cam.AddComponent<Camera>();
-        p.postProcess = cam.AddComponent<PostProcess>();
-        p.arCamera = cam.AddComponent<ARCameraBehaviour>();
+        cam.AddComponent<Camera>();
+        var postProcess = cam.AddComponent<PostProcess>();
+        cam.AddComponent<ARCameraBehaviour>();
         p.center = Child("center", cam.transform, new Vector3(0, 0, 1.5f));
         p.fixPoint = Child("fixPoint", cam.transform, new Vector3(0, 0, 1.5f));
         p.fixPoint.localRotation = Quaternion.Euler(-90, 0, 0);
@@ -85,7 +78,7 @@ public static class MainARScene
         p.tracker = new GameObject("ImageTracker").AddComponent<ImageTrackerBehaviour>();
         p.qrScanner = new GameObject("BarCodeScanner").AddComponent<CymeRioBarCodeBehaviour>();
         p.recorder = new GameObject("Recorder").AddComponent<RecorderBehaviour>();
-        p.leanTouch = new GameObject("LeanTouch").AddComponent<LeanTouch>();
+        new GameObject("LeanTouch").AddComponent<LeanTouch>();
         new GameObject("EventSystem").AddComponent<EventSystem>();
         var particles = new GameObject("ParticleUtil").AddComponent<ParticleUtil>();
         foreach (FieldInfo f in typeof(ParticleUtil).GetFields())
@@ -95,20 +88,19 @@ public static class MainARScene
         p.slamSceneTacker = new GameObject("slamSceneTacker");
 
         var dev = new GameObject("Device") { tag = "Device" };
-        p.device = dev.AddComponent<Device>();
+        var device = dev.AddComponent<Device>();
         p.deviceConnector = dev.AddComponent<DeviceConnector>();
-        p.deviceConnector.device = p.device;
-        var sm = new GameObject("SceneMgr") { tag = "SceneMgr" };
-        p.sceneMgr = sm.AddComponent<SceneMgr>();
+        p.deviceConnector.device = device;
+        new GameObject("SceneMgr") { tag = "SceneMgr" }.AddComponent<SceneMgr>();
 
         // prefabs (assets, not in the scene)
-        p.imageTargetPrefab = Host.Prefab(new GameObject("ImageTarget"));
-        p.imageTargetPrefab.AddComponent<CymeRioImageTargetBehaviour>();
-        p.imageAResPrefab = ResPrefab("ImageARes");
-        p.imageAResPrefab.AddComponent<AImageResBehaviour>();
-        p.videoAResPrefab = ResPrefab("VideoARes");
-        p.videoAResPrefab.AddComponent<AVideoResBehaviour>();
-        p.videoAResPrefab.GetComponent<MeshRenderer>().enabled = false;
+        var imageTargetPrefab = Host.Prefab(new GameObject("ImageTarget"));
+        imageTargetPrefab.AddComponent<CymeRioImageTargetBehaviour>();
+        var imageAResPrefab = ResPrefab("ImageARes");
+        imageAResPrefab.AddComponent<AImageResBehaviour>();
+        var videoAResPrefab = ResPrefab("VideoARes");
+        videoAResPrefab.AddComponent<AVideoResBehaviour>();
+        videoAResPrefab.GetComponent<MeshRenderer>().enabled = false;
         var icon = new GameObject("ASprite");
         icon.transform.rotation = Quaternion.Euler(90, 0, 0);
         icon.AddComponent<SpriteRenderer>().sprite = BlankSprite("icon", 16);
@@ -117,16 +109,16 @@ public static class MainARScene
         var percent = Child("percent", icon.transform);
         percent.gameObject.AddComponent<TextMesh>();
         percent.gameObject.AddComponent<MeshRenderer>().enabled = false;
-        p.iconSpritePrefab = Host.Prefab(icon);
-        p.dialogImgPlanePrefab = Host.Prefab(Renderer(new GameObject("dialogImgPlane").transform, "dialog").gameObject);
+        Host.Prefab(icon);
+        var dialogImgPlanePrefab = Host.Prefab(Renderer(new GameObject("dialogImgPlane").transform, "dialog").gameObject);
 
         var ar = new GameObject("MainAR").AddComponent<MainAR>();
         p.mainAR = ar;
-        ar.allARdata = p.allARdata; ar.center = p.center; ar.fixPoint = p.fixPoint; ar.imageprocess = p.postProcess;
+        ar.allARdata = p.allARdata; ar.center = p.center; ar.fixPoint = p.fixPoint; ar.imageprocess = postProcess;
         ar.slamScene = p.slamScene; ar.slamSceneTacker = p.slamSceneTacker;
         ar.mainTracker = p.tracker.gameObject; ar.imgTacker = p.tracker; ar.deviceObject = p.cameraDevice;
-        ar.imageTargetPrefab = p.imageTargetPrefab; ar.imageAResPrefab = p.imageAResPrefab;
-        ar.videoAResPrefab = p.videoAResPrefab; ar.ASpriteprefab = p.iconSpritePrefab;
+        ar.imageTargetPrefab = imageTargetPrefab; ar.imageAResPrefab = imageAResPrefab;
+        ar.videoAResPrefab = videoAResPrefab; ar.ASpriteprefab = icon;
         ar.customSkin = new GUISkin();
         foreach (FieldInfo f in typeof(MainAR).GetFields())
         {
@@ -134,7 +126,7 @@ public static class MainARScene
             else if (f.FieldType == typeof(Texture)) f.SetValue(ar, new Texture2D(8, 8) { name = f.Name });
         }
 
-        p.ui = UI(p.dialogImgPlanePrefab);
+        p.ui = UI(dialogImgPlanePrefab);
         return p;
     }
 
@@ -206,7 +198,7 @@ public static class MainARScene
     static Renderer Renderer(Transform t, string material)
     {
         var r = t.gameObject.AddComponent<MeshRenderer>();
-        r.sharedMaterial = new Material(Shader.Find("Mobile/Diffuse")) { name = material };
+        r.sharedMaterial = new Material(Util.getDefaultShader()) { name = material };
         return r;
     }
 

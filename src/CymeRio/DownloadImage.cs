@@ -6,7 +6,6 @@ namespace CymeRio
         public static class STATE
         {
             public const int SUCCESS = 1;
-            public const int FAIL = 2;
             public const int LOADING = 5;
         }
     }

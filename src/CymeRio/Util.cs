@@ -31,7 +31,6 @@ namespace CymeRio {
         public static int curP = 1;
         public static bool isPlayVideoFullScreen = false;
         public static bool isOtherScene = false;
-        static HashSet<string> loadedBundles = new HashSet<string>();
         static RenderComponent render;
 
         // the persistent object that draws hints and runs Util's coroutines
@@ -57,7 +56,6 @@ namespace CymeRio {
             uidMap = new HashMap<AREntry>();
             loadedMap = new HashMap<string>();
             sceneAssetBundle = new Dictionary<string, string>();
-            loadedBundles = new HashSet<string>();
             render = R;
         }
 
@@ -289,13 +287,9 @@ namespace CymeRio {
             foreach (string kv in query.Split('&')) {
                 if (kv.Length == 0) continue;
                 int e = kv.IndexOf('=');
-                hm.put(unescape(e < 0 ? kv : kv.Substring(0, e)), e < 0 ? string.Empty : unescape(kv.Substring(e + 1)));
+                hm.put(WWW.UnEscapeURL(e < 0 ? kv : kv.Substring(0, e)), e < 0 ? string.Empty : WWW.UnEscapeURL(kv.Substring(e + 1)));
             }
             return hm;
-        }
-
-        static string unescape(string s) {
-            return Uri.UnescapeDataString(s.Replace('+', ' '));
         }
 
         public static string addURLParam(string url, string key, string value) {
@@ -480,20 +474,13 @@ namespace CymeRio {
         #endregion
 
         #region scenes and pages
+        // the caller has already loaded the bundle at bundlePath (www.assetBundle)
         public static void enterScene(MonoBehaviour runner, string sceneName, string bundlePath, CallBackScene cb) {
-            (runner != null ? runner : R).StartCoroutine(doEnterScene(sceneName, bundlePath, cb));
+            (runner != null ? runner : R).StartCoroutine(doEnterScene(sceneName, cb));
         }
 
-        static IEnumerator doEnterScene(string sceneName, string bundlePath, CallBackScene cb) {
-            if (!string.IsNullOrEmpty(bundlePath) && !loadedBundles.Contains(bundlePath)) {
-                if (AssetBundle.LoadFromFile(bundlePath) != null) loadedBundles.Add(bundlePath);
-            }
-            AsyncOperation op = null;
-            try {
-                op = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
-            } catch (Exception e) {
-                logText("enterScene " + sceneName + ": " + e.Message);
-            }
+        static IEnumerator doEnterScene(string sceneName, CallBackScene cb) {
+            AsyncOperation op = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
             if (op == null) {
                 cb(2, 0);
                 yield break;

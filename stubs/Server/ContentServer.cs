@@ -1,7 +1,6 @@
 // Stand-in of the content server and the handwriting recognition service: answers from files under data/, keyed by the request.
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -17,14 +16,13 @@ using System.Web;
 
 namespace StandInServer
 {
-    // Routes as GAPS.md section 4; "{base}" in data becomes BaseUrl. userRead, addFriend and reporterror
-    // append JSON lines to userread.jsonl, friends.jsonl, reporterror.jsonl in StateDir (new temp folder unless set before Start).
+    // Routes as Util and the scripts post them (JSON bodies); "{base}" in data becomes BaseUrl. userRead, addFriend and reporterror
+    // append JSON lines to userread.jsonl, friends.jsonl, reporterror.jsonl in StateDir (a new temp folder).
     public sealed class ContentServer : IDisposable
     {
         static readonly JsonSerializerOptions Opts = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         static readonly Dictionary<string, string> Types = new Dictionary<string, string> {
-            [".png"] = "image/png", [".jpg"] = "image/jpeg", [".jpeg"] = "image/jpeg", [".mp4"] = "video/mp4", [".mp3"] = "audio/mpeg",
-            [".wav"] = "audio/wav", [".html"] = "text/html; charset=utf-8", [".json"] = "application/json", [".js"] = "text/javascript" };
+            [".png"] = "image/png", [".mp4"] = "video/mp4", [".wav"] = "audio/wav", [".html"] = "text/html; charset=utf-8" };
         readonly string data;
         readonly int port;
         readonly JsonNode settings;
@@ -32,7 +30,7 @@ namespace StandInServer
         HttpListener listener;
 
         public string BaseUrl { get; private set; }
-        public string StateDir { get; set; }
+        public string StateDir { get; }
         /// <summary>Text the recognition route answers with; from settings.json recognition.text.</summary>
         public string RecognitionText { get; set; }
         public string RecognitionUrl => BaseUrl + RecognitionPath;
@@ -65,7 +63,11 @@ namespace StandInServer
             Task.Run(Loop);
         }
 
-        public void Dispose() => listener?.Close();
+        public void Dispose()
+        {
+            listener?.Close();
+            try { Directory.Delete(StateDir, true); } catch (IOException) { }
+        }
 
         async Task Loop()
         {
@@ -86,7 +88,7 @@ namespace StandInServer
                 string body = new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 if (path == "/server/isGood") { Send(c, 200, "text/plain", "1"); return; }
                 JsonNode reply = path == RecognitionPath ? Recognize(c.Request, body)
-                    : path.StartsWith("/show/app/scan/") ? Route(path.Substring(15), Fields(c.Request, body)) : null;
+                    : path.StartsWith("/show/app/scan/") ? Route(path.Substring(15), JsonNode.Parse(body).AsObject()) : null;
                 if (reply == null) Send(c, 404, "text/plain", "not found");
                 else Send(c, 200, "application/json; charset=utf-8", reply.ToJsonString(Opts));
             }
@@ -111,25 +113,13 @@ namespace StandInServer
             Send(c, 200, Types.TryGetValue(Path.GetExtension(p).ToLowerInvariant(), out var t) ? t : "application/octet-stream", File.ReadAllBytes(p));
         }
 
-        // Query string, then a JSON object body or a form-encoded body.
-        static JsonObject Fields(HttpListenerRequest r, string body)
-        {
-            var f = new JsonObject();
-            void Add(NameValueCollection q) { foreach (string k in q) if (k != null) f[k] = q[k]; }
-            Add(r.QueryString);
-            if (body.TrimStart().StartsWith("{"))
-                foreach (var p in JsonNode.Parse(body).AsObject().ToList()) f[p.Key] = p.Value?.DeepClone();
-            else Add(HttpUtility.ParseQueryString(body));
-            return f;
-        }
-
         JsonNode Route(string name, JsonObject f)
         {
             string G(string k) => f[k] == null ? null : f[k].GetValueKind() == JsonValueKind.String ? ((string)f[k] == "" ? null : (string)f[k]) : f[k].ToJsonString();
             switch (name)
             {
                 case "getARData": return Answer(Wrap(Find(G("uid") ?? G("u"))), "no AR data for that uid");
-                case "getARData4Common": return Answer(Wrap(Find(G("uid") ?? (string)settings["commonUid"])), "no common AR data");
+                case "getARData4Common": return Answer(Wrap(Find(G("uid"))), "no common AR data");
                 case "getARData4User": return Answer(Wrap(Load("users", G("useruid"))?["ARData"]), "no AR data for that user");
                 case "getARData4UserUidFound": return Answer(Wrap(Found(G("useruid"))), "no user");
                 case "getUserData":

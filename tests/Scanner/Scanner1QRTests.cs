@@ -7,27 +7,19 @@ using EasyAR;
 using UnityEngine;
 using Xunit;
 using static Tests.Scanner.ScannerHarness;
+using static Tests.Scanner.S2;
 
 namespace Tests.Scanner
 {
     public class Scanner1QRTests
     {
-        static void Qr(string text)
-        {
-            ARHost.ShowQRText(text.Replace("{base}", Svr.BaseUrl));
-            Host.Frame(0.05f);
-            ARHost.ShowNothing();
-        }
-
-        static UniWebView View() => UniWebView.OpenViews.FirstOrDefault();
-
         [Fact]
         public void A13_ScanUrlLoadsARDataOpensOidUrlAndSetsServer()
         {
             Start(user: "", until: () => Util.uidMap.size() == 6);
             Qr("{base}/show/app/scan/qr?u=1612138000000000108&o=o1&s=s1");
-            Assert.True(Until(() => Target("1612138000000000108") != null && View() != null && Util.server != null));
-            Assert.Equal(Svr.BaseUrl + "/files/pages/o1.html", View().url);
+            Assert.True(Until(() => Target("1612138000000000108") != null && Web != null && Util.server != null));
+            Assert.Equal(Svr.BaseUrl + "/files/pages/o1.html", Web.url);
             Assert.Equal("srv2", Util.server.uid);
             Assert.Contains("1612138000000000108", Config.local_userRead.get("-1"));
             Assert.Equal("成功识别资源", MainARScene.Parts.ui.hint_P.text);
@@ -80,14 +72,14 @@ namespace Tests.Scanner
             Assert.Empty(UniWebView.OpenViews);
             Run(3.1f);
             Qr("{base}/files/pages/web.html");
-            Assert.Equal(Svr.BaseUrl + "/files/pages/web.html?useruid=u1001", View().url);
+            Assert.Equal(Svr.BaseUrl + "/files/pages/web.html?useruid=u1001", Web.url);
             Run(3.1f);
             Qr("{base}/files/pages/url.html");
             Assert.Single(UniWebView.OpenViews);
             UniWebView.CloseAll();
             Run(3.1f);
             Qr("{base}/files/pages/url.html");
-            Assert.EndsWith("url.html?useruid=u1001", View().url);
+            Assert.EndsWith("url.html?useruid=u1001", Web.url);
         }
 
         [Fact]
@@ -119,8 +111,8 @@ namespace Tests.Scanner
             Assert.True(UIButtonMgr.isInDialogMode);
             Assert.Equal("1612138000000000104(Clone)", p.center.GetChild(0).name);
             Run(1.1f);
-            S2.TapIcon(p.center.GetChild(0).GetComponentInChildren<AWebResBehaviour>(true));
-            Assert.True(Until(() => View() != null));
+            TapIcon(p.center.GetChild(0).GetComponentInChildren<AWebResBehaviour>(true));
+            Assert.True(Until(() => Web != null));
             UniWebView.CloseAll();
             Press("dialogclose_P");
             Run(0.5f);

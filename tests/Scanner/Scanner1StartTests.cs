@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using com.elletor.cymerio.arshowlib;
 using CymeRio;
-using EasyAR;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -66,9 +65,7 @@ namespace Tests.Scanner
         {
             string dir = NewDir();
             Start(dir, user: "", until: () => Util.uidMap.size() == 6);
-            ARHost.ShowQRText(Svr.BaseUrl + "/show/app/scan/qr?u=1612138000000000108");
-            Host.Frame(0.05f);
-            ARHost.ShowNothing();
+            Qr("{base}/show/app/scan/qr?u=1612138000000000108");
             Assert.True(Until(() => Target("1612138000000000108") != null));
             Assert.Equal(new[] { "1612138000000000108" }, Config.local_userRead.get("-1"));
             Press("back_P");

@@ -99,10 +99,6 @@ namespace Tests.Scanner
             Assert.Same(ui.p720, ui.piamg_L.sprite);
         }
 
-        static void FromHost(InvokingData d) => GameObject.FindGameObjectWithTag("Device").SendMessage(d.callback == null ? "deviceInvokeUnityMethod" : "deviceInvokeUnityMethodWithCallBack", JsonMapper.ToJson(d));
-
-        static void ToDevice(string action, string data = "") => FromHost(new InvokingData { obj = "Device", method = "deviceSendData2Unity", data = JsonMapper.ToJson(new { action, data }) });
-
         [Fact]
         public void A16_HostMessagesReachDeviceAndScripts()
         {
@@ -154,7 +150,7 @@ namespace Tests.Scanner
             Assert.Equal(1000, ((string)report["loginfo"]).Length);
             Assert.EndsWith("END\n", (string)report["loginfo"]);
             Assert.StartsWith("Model:", (string)report["deviceinfo"]);
-            Run(10f);
+            Run(10.5f);
             Assert.Contains("报告错误", Host.GUIText);
             Host.ClickGUI("清空信息");
             Host.Frame(0.05f);

@@ -259,7 +259,7 @@ namespace Tests.Scanner
             Found("77m09", "m09");
             Assert.Null(auto.Path);
             Lost();
-            MainARScene.Parts.deviceConnector.SendMessage("deviceInvokeUnityMethod", "{\"obj\":\"Device\",\"method\":\"deviceSendData2Unity\",\"data\":\"{\\\"action\\\":\\\"playvideoend\\\"}\"}");
+            ToDevice("playvideoend");
             Run(1.1f);
             Assert.False(Util.isPlayVideoFullScreen);
             Found("77m09", "m09");

@@ -20,7 +20,11 @@ namespace Tests.Scanner
         public static ContentServer Svr;
         public static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
 
-        public static string NewDir() => Path.Combine(Path.GetTempPath(), "scanner-test-" + Guid.NewGuid().ToString("N"));
+        // the data folders of this test run, under one folder deleted when the process ends
+        static readonly string Root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scanner-test-" + Guid.NewGuid().ToString("N"))).FullName;
+        static ScannerHarness() { AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(Root, true); }
+
+        public static string NewDir() => Path.Combine(Root, Guid.NewGuid().ToString("N"));
 
         // the statics of the scripts as at process start (the engine keeps them from one run to the next)
         public static void ResetStatics()
@@ -31,6 +35,7 @@ namespace Tests.Scanner
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
                 if (t.TypeInitializer == null) continue;
+                // TypeInitializer.Invoke does not run a class constructor a second time; a call from IL does
                 var dm = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
                 ILGenerator il = dm.GetILGenerator();
                 il.Emit(OpCodes.Call, t.TypeInitializer);
@@ -92,6 +97,19 @@ namespace Tests.Scanner
         public static void Press(string name) => UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == name).onClick.Invoke();
 
         public static void Show(string marker) => ARHost.ShowImage(Marker(marker));
+
+        // a QR code ("{base}" = the server) in front of the camera for one frame
+        public static void Qr(string text)
+        {
+            ARHost.ShowQRText(text.Replace("{base}", Svr.BaseUrl));
+            Host.Frame(0.05f);
+            ARHost.ShowNothing();
+        }
+
+        // a message of the host app to Unity, as DeviceConnector receives it
+        public static void FromHost(InvokingData d) => GameObject.FindGameObjectWithTag("Device").SendMessage(d.callback == null ? "deviceInvokeUnityMethod" : "deviceInvokeUnityMethodWithCallBack", LitJson.JsonMapper.ToJson(d));
+
+        public static void ToDevice(string action, string data = "") => FromHost(new InvokingData { obj = "Device", method = "deviceSendData2Unity", data = LitJson.JsonMapper.ToJson(new { action, data }) });
 
         // the handlers left on UIButtonMgr's dialog-close event
         public static Delegate CloseHandlers() => (Delegate)typeof(UIButtonMgr).GetField("eventOnARDialogClose", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);

@@ -19,9 +19,9 @@ namespace Tests.SceneScripts
             go.AddComponent<MeshRenderer>(); go.AddComponent<BoxCollider>();
             return go;
         }
-        public static Camera Cam(float x = 0, float y = 0, float z = 0, string tag = "MainCamera")
+        public static Camera Cam(float x = 0, float y = 0, float z = 0)
         {
-            var go = Go("Camera", x, y, z); go.tag = tag;
+            var go = Go("Camera", x, y, z); go.tag = "MainCamera";
             return go.AddComponent<Camera>();
         }
         public static Vector2 Screen(GameObject go) { return Camera.main.WorldToScreenPoint(go.transform.position); }

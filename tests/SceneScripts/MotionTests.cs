@@ -16,8 +16,8 @@ namespace Tests.SceneScripts
             Assert.True(a.transform.position.x > 9.5f);
             a.yes = b.yes = false; tgt.transform.position = new Vector3(0, -5, 0);
             Host.Run(6, 0.1f);
-            Assert.True(Vector3.Distance(a.transform.position, new Vector3(1, 0, 0)) < 0.1f);
-            Assert.True(Vector3.Distance(b.transform.position, new Vector3(0, 5, 0)) < 0.1f);
+            S.Near(new Vector3(1, 0, 0), a.transform.position, 0.1f);
+            S.Near(new Vector3(0, 5, 0), b.transform.position, 0.1f);
             a.transform.position = new Vector3(3, 0, 0);
             Host.Run(1, 0.1f);
             S.Near(new Vector3(3, 0, 0), a.transform.position);

@@ -7,7 +7,7 @@ namespace RenderHeads.Media.AVProVideo
 {
     public class MediaPlayerEvent
     {
-        public enum EventType { MetaDataReady, ReadyToPlay, Started, FirstFrameReady, Error }
+        public enum EventType { FirstFrameReady, Error }
         Action<MediaPlayer, EventType, ErrorCode> listeners;
         public void AddListener(Action<MediaPlayer, EventType, ErrorCode> call) { listeners += call; }
         public void Invoke(MediaPlayer mp, EventType et, ErrorCode code) { if (listeners != null) listeners(mp, et, code); }
@@ -15,11 +15,9 @@ namespace RenderHeads.Media.AVProVideo
 
     public class MediaPlayer : MonoBehaviour
     {
-        public enum FileLocation { AbsolutePathOrURL, RelativeToProjectFolder, RelativeToStreamingAssetsFolder, RelativeToDataFolder, RelativeToPeristentDataFolder }
+        public enum FileLocation { AbsolutePathOrURL }
 
-        public FileLocation m_VideoLocation = FileLocation.AbsolutePathOrURL;
         public string m_VideoPath;
-        public bool m_AutoStart = true;
         public MediaPlayerEvent Events { get; } = new MediaPlayerEvent();
         public IMediaInfo Info { get { return info; } }
         [NonSerialized] MediaInfo info = new MediaInfo();
@@ -29,12 +27,11 @@ namespace RenderHeads.Media.AVProVideo
         // The file is read, or the URL fetched, and the events raised in a later Update.
         public bool OpenVideoFromFile(FileLocation location, string path, bool autoPlay = true)
         {
-            m_VideoLocation = location; m_VideoPath = path; m_AutoStart = autoPlay;
+            m_VideoPath = path;
             info = new MediaInfo();
             www = null; file = null;
             if (string.IsNullOrEmpty(path)) return false;
-            if (location == FileLocation.RelativeToPeristentDataFolder) file = Path.Combine(Application.persistentDataPath, path);
-            else if (path.StartsWith("file://")) file = path.Substring(7);
+            if (path.StartsWith("file://")) file = path.Substring(7);
             else if (path.Contains("://")) www = new WWW(path);
             else file = path;
             return true;
@@ -52,9 +49,6 @@ namespace RenderHeads.Media.AVProVideo
                 Events.Invoke(this, MediaPlayerEvent.EventType.Error, ErrorCode.LoadFailed);
                 return;
             }
-            Events.Invoke(this, MediaPlayerEvent.EventType.MetaDataReady, ErrorCode.None);
-            Events.Invoke(this, MediaPlayerEvent.EventType.ReadyToPlay, ErrorCode.None);
-            if (m_AutoStart) Events.Invoke(this, MediaPlayerEvent.EventType.Started, ErrorCode.None);
             Events.Invoke(this, MediaPlayerEvent.EventType.FirstFrameReady, ErrorCode.None);
         }
     }
@@ -88,10 +82,7 @@ namespace RenderHeads.Media.AVProVideo
         internal static bool Read(byte[] b, out int width, out int height, out float durationMs)
         {
             width = height = 0; durationMs = 0;
-            int w = 0, h = 0; float d = 0;
-            bool ok = Walk(b, 0, b.Length, ref w, ref h, ref d);
-            width = w; height = h; durationMs = d;
-            return ok && w > 0;
+            return Walk(b, 0, b.Length, ref width, ref height, ref durationMs) && width > 0;
         }
 
         static ulong U(byte[] b, int p, int n) { ulong v = 0; for (int i = 0; i < n; i++) v = (v << 8) | b[p + i]; return v; }

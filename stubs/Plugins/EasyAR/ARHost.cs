@@ -33,21 +33,20 @@ namespace EasyAR
         public RecorderBehaviour RecorderBehaviour { get { return Object.FindObjectOfType<RecorderBehaviour>(); } }
     }
 
-    public enum StorageType { App, Assets, Absolute }
+    public enum StorageType { Absolute }
 
     public class DeviceAbstractBehaviour : MonoBehaviour { }
 
     public class CameraDeviceBaseBehaviour : DeviceAbstractBehaviour
     {
-        public enum FocusMode { Normal, Continousauto }
+        public enum FocusMode { Continousauto }
         public enum DeviceType { Default, Back, Front }
 
         public DeviceType CameraDeviceType { get; set; }
-        public FocusMode Focus { get; private set; }
         public bool IsOpened { get; private set; } = true;
         public bool IsCapturing { get; private set; } = true;
 
-        public bool SetFocusMode(FocusMode mode) { Focus = mode; return true; }
+        public bool SetFocusMode(FocusMode mode) { return true; }
         public bool StartCapture() { IsCapturing = IsOpened; return IsCapturing; }
         public bool StopCapture() { IsCapturing = false; return true; }
         public bool OpenAndStart() { IsOpened = IsCapturing = true; return true; }

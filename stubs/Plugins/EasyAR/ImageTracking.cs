@@ -35,22 +35,19 @@ namespace EasyAR
         public event Action<ImageTargetBaseBehaviour, ImageTrackerBaseBehaviour, bool> TargetLoad;
         public event Action<ImageTargetBaseBehaviour, ImageTrackerBaseBehaviour, bool> TargetUnload;
         public string Path { get; private set; }
-        public StorageType Storage { get; private set; }
         public Vector2 Size { get; set; }
         public ImageTarget Target { get; private set; }
         [NonSerialized] ImageTrackerBaseBehaviour tracker;
         [NonSerialized] byte[] bytes;
 
-        public bool SetupWithImage(string path, StorageType storageType, string name, string uid = "", Vector2 size = default(Vector2))
+        public bool SetupWithImage(string path, StorageType storageType, string name)
         {
-            Path = path; Storage = storageType; Size = size; bytes = null;
+            Path = path; Size = Vector2.zero; bytes = null;
             Target = new ImageTarget { Id = ++lastId, Name = name };
             return true;
         }
 
-        string FilePath { get { return Storage == StorageType.App ? System.IO.Path.Combine(Application.persistentDataPath, Path) : Path; } }
-
-        internal byte[] Bytes { get { if (bytes == null && System.IO.File.Exists(FilePath)) bytes = System.IO.File.ReadAllBytes(FilePath); return bytes; } }
+        internal byte[] Bytes { get { if (bytes == null && File.Exists(Path)) bytes = File.ReadAllBytes(Path); return bytes; } }
 
         // Loads the target into the tracker; without a given size the width is 1 and the height follows the image.
         public bool Bind(ImageTrackerBaseBehaviour imageTracker)

@@ -8,7 +8,7 @@ namespace EasyAR
 {
     public class RecorderBaseBehaviour : MonoBehaviour
     {
-        public enum Status { Started, Stopped, Failed }
+        public enum Status { Started, Stopped }
         public event Action<RecorderBaseBehaviour, Status, string> StatusUpdate;
         public bool IsRecording { get; private set; }
         public int FrameCount { get; private set; }
@@ -34,7 +34,7 @@ namespace EasyAR
     // Positions and duration in milliseconds; the duration comes from the MP4 header of a local file, 0 for a stream.
     public class VideoPlayerBaseBehaviour : MonoBehaviour
     {
-        public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit, ScaleAspectFill }
+        public enum ScaleMode { ScaleAspectFill }
         public string Path { get; set; }
         public ScaleMode VideoScaleMode { get; set; }
         public event EventHandler VideoReadyEvent;

@@ -83,7 +83,7 @@ namespace Lean
                     if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) up.Add(f);
                 }
             }
-            else if (Input.GetMouseButton(0) || Input.GetMouseButtonDown(0) || (Input.GetMouseButtonUp(0) && Find(0) != null))
+            else if (Input.GetMouseButton(0) || (Input.GetMouseButtonUp(0) && Find(0) != null))
             {
                 var f = Track(0, Input.mousePosition);
                 seen.Add(f);

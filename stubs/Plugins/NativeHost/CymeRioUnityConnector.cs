@@ -29,7 +29,7 @@ namespace com.elletor.cymerio.arshowlib
             try { var m = JsonMapper.ToObject(json); if (m.IsObject && m.Keys.Contains("action") && m["action"] != null) action = m["action"].ToString(); } catch (Exception) { }
             var reply = new JsonData();
             if (action == "getLaunchParam") { reply["action"] = "launchParam"; reply["data"] = LaunchParams; }
-            else if (action == "getLaunchScene") { reply["action"] = "launchScene"; reply["data"] = new JsonData(); reply["data"]["scene"] = LaunchScene ?? string.Empty; }
+            else if (action == "getLaunchScene") { reply["action"] = "launchScene"; reply["data"] = new JsonData(); reply["data"]["scene"] = LaunchScene; }
             else return "ok";
             return reply.ToJson();
         }

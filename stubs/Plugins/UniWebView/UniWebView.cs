@@ -13,18 +13,16 @@ public class UniWebView : MonoBehaviour
     public static readonly List<UniWebView> OpenViews = new List<UniWebView>();
     public readonly List<string> JavaScripts = new List<string>();
     public string url;
-    public bool IsShown;
     public string PageText { get; private set; }
     [System.NonSerialized] WWW www;
 
-    void Awake() { if (!OpenViews.Contains(this)) OpenViews.Add(this); }
+    void Awake() { OpenViews.Add(this); }
     void OnDestroy() { OpenViews.Remove(this); }
 
     // The page arrives in the background; OnLoadComplete is raised from a later Update.
     public void Load(string aUrl)
     {
         url = aUrl;
-        if (!OpenViews.Contains(this)) OpenViews.Add(this);
         PageText = null;
         www = new WWW(aUrl);
     }
@@ -39,7 +37,7 @@ public class UniWebView : MonoBehaviour
         if (OnLoadComplete != null) OnLoadComplete(this, ok, error);
     }
 
-    public void Show() { IsShown = true; }
+    public void Show() { }
     public void EvaluatingJavaScript(string javaScript) { JavaScripts.Add(javaScript); }
 
     // Host: the user closes the view; unless a handler of OnWebViewShouldClose says false, its object goes.
@@ -48,7 +46,6 @@ public class UniWebView : MonoBehaviour
         if (OnWebViewShouldClose != null)
             foreach (WebViewShouldCloseDelegate d in OnWebViewShouldClose.GetInvocationList())
                 if (!d(this)) return;
-        IsShown = false;
         OpenViews.Remove(this);
         Destroy(gameObject);
     }

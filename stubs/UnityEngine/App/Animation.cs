@@ -1,6 +1,6 @@
-// Stand-in of the Unity engine: Animator and legacy Animation as state holders (parameters, current state), no playback.
+// Stand-in of the Unity engine: Animator as a state holder (parameters, current state) and legacy Animation, no playback.
+using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -8,13 +8,12 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         // parameters per instance, so a copy made by Instantiate starts without them, as from its controller
-        static readonly ConditionalWeakTable<Animator, Dictionary<string, object>> s_Params = new ConditionalWeakTable<Animator, Dictionary<string, object>>();
-        Dictionary<string, object> Params => s_Params.GetOrCreateValue(this);
+        [NonSerialized] readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
         string m_State = "";
 
-        public bool GetBool(string name) { object v; return Params.TryGetValue(name, out v) && v is bool b && b; }
-        public void SetBool(string name, bool value) { Params[name] = value; }
-        public void SetTrigger(string name) { Params[name] = true; }
+        public bool GetBool(string name) { return m_Params.TryGetValue(name, out object v) && v is true; }
+        public void SetBool(string name, bool value) { m_Params[name] = value; }
+        public void SetTrigger(string name) { m_Params[name] = true; }
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { m_State = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_State); }
     }
@@ -29,8 +28,6 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        string m_Playing;
-        public bool Play(string animation) { m_Playing = animation; return true; }
-        public bool IsPlaying(string name) { return m_Playing == name; }
+        public bool Play(string animation) { return true; }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine: yield instructions, Coroutine and AsyncOperation (run by the player loop in Engine.cs).
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -13,7 +12,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -27,13 +25,10 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_Name;
         internal bool m_Done;
         internal int m_Kind, m_Frame;
         internal float m_Until;
         internal object m_Wait;
-        internal Coroutine m_Nested;
-        internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
         internal Coroutine() { }
     }
 
@@ -46,6 +41,5 @@ namespace UnityEngine
         internal AsyncOperation(bool done) { m_IsDone = done; m_Progress = done ? 1f : 0f; }
         public bool isDone => m_IsDone;
         public float progress => m_Progress;
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

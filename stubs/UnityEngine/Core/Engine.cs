@@ -11,15 +11,15 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         static readonly List<(Object o, float t)> delayed = new List<(Object, float)>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<Component> deferred = new List<Component>();
         static bool loading, inFrame;
 
-        internal sealed class InvokeEntry { internal MonoBehaviour mb; internal string name; internal float time, rate; internal bool dead; }
+        sealed class InvokeEntry { internal MonoBehaviour mb; internal string name; internal float time, rate; internal bool dead; }
 
         // ---- scenes
         internal static readonly List<(string name, Action builder)> registered = new List<(string, Action)>();
@@ -33,8 +33,8 @@ namespace UnityEngine
         static void ResetScenes()
         {
             scenes.Clear(); building = null;
-            ddol = new SceneData("DontDestroyOnLoad", -1) { isLoaded = true };
-            active = new SceneData("", -1) { isLoaded = true };
+            ddol = new SceneData("DontDestroyOnLoad") { isLoaded = true };
+            active = new SceneData("") { isLoaded = true };
             scenes.Add(active);
         }
 
@@ -51,15 +51,14 @@ namespace UnityEngine
                 SceneOp s = sceneOps[0];
                 if (s.unload != null)
                 {
-                    foreach (GameObject go in objects.ToArray()) if (!go.m_Dead && go.m_Scene == s.unload && go.m_Transform.m_Parent == null) DestroyNow(go);
+                    DestroyRoots(d => d == s.unload);
                     scenes.Remove(s.unload); s.unload.isLoaded = false;
-                    if (active == s.unload) { if (scenes.Count == 0) scenes.Add(new SceneData("", -1) { isLoaded = true }); active = scenes[0]; }
+                    if (active == s.unload) { if (scenes.Count == 0) scenes.Add(new SceneData("") { isLoaded = true }); active = scenes[0]; }
                 }
                 else
                 {
-                    // an async load shows progress for a frame, then waits for allowSceneActivation
+                    // an async load shows progress for a frame
                     if (s.op != null && !s.seen) { s.seen = true; s.op.m_Progress = 0.9f; return; }
-                    if (s.op != null && !s.op.allowSceneActivation) return;
                     LoadNow(s.name, s.mode);
                 }
                 sceneOps.RemoveAt(0);
@@ -69,21 +68,21 @@ namespace UnityEngine
 
         static void LoadNow(string name, LoadSceneMode mode)
         {
-            int index = registered.FindIndex(r => r.name == name);
+            Action builder = registered.Find(r => r.name == name).builder;
             if (mode == LoadSceneMode.Single)
             {
-                foreach (GameObject go in objects.ToArray()) if (!go.m_Dead && go.m_Scene != ddol && go.m_Scene != null && go.m_Transform.m_Parent == null) DestroyNow(go);
+                DestroyRoots(d => d != ddol && d != null);
                 foreach (SceneData d in scenes) d.isLoaded = false;
                 scenes.Clear();
             }
-            var s = new SceneData(name, index);
+            var s = new SceneData(name);
             scenes.Add(s);
             if (mode == LoadSceneMode.Single) active = s;
             // scene objects get Awake/OnEnable once the whole scene is built, as when Unity loads a scene
             SceneData prevBuilding = building;
             bool prevLoading = loading;
             building = s; loading = true;
-            try { registered[index].builder?.Invoke(); }
+            try { builder?.Invoke(); }
             catch (Exception e) { LogException(e); }
             finally { building = prevBuilding; loading = prevLoading; }
             s.isLoaded = true;
@@ -119,8 +118,8 @@ namespace UnityEngine
             return s_Methods[type] = ms;
         }
 
-        // a method taking the argument (or nothing) for SendMessage, Invoke and StartCoroutine(string)
-        internal static MethodInfo FindMethod(Type type, string name, object arg)
+        // a method taking the argument (or nothing) for SendMessage and InvokeRepeating
+        static MethodInfo FindMethod(Type type, string name, object arg)
         {
             MethodInfo zero = null, one = null;
             foreach (MethodInfo m in Named(type, name))
@@ -141,7 +140,7 @@ namespace UnityEngine
             return true;
         }
 
-        internal static object Call(object target, MethodInfo m, object[] args)
+        static object Call(object target, MethodInfo m, object[] args)
         {
             try { return m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null); }
             catch (Exception e) { LogException(e); return null; }
@@ -151,7 +150,7 @@ namespace UnityEngine
             MethodInfo m = Methods(mb.GetType())[i];
             return m == null ? null : Call(mb, m, args);
         }
-        internal static void LogException(Exception e) { Console.Error.WriteLine(e); }
+        static void LogException(Exception e) { Console.Error.WriteLine(e); }
 
         internal static void Activate(Component c)
         {
@@ -197,7 +196,7 @@ namespace UnityEngine
         internal static void DeactivateTree(GameObject go)
         {
             foreach (Component c in Tree(go, true))
-                if (c is MonoBehaviour mb && !mb.m_Dead && !mb.m_GameObject.activeInHierarchy) { StopCoroutines(mb, null); Disable(mb); }
+                if (c is MonoBehaviour mb && !mb.m_Dead && !mb.m_GameObject.activeInHierarchy) { StopCoroutines(mb); Disable(mb); }
         }
 
         static void RunStarts()
@@ -210,7 +209,7 @@ namespace UnityEngine
                 {
                     if (mb.m_Started || mb.m_Dead || !mb.m_OnEnableCalled) continue;
                     mb.m_Started = true;
-                    if (Call(mb, START) is IEnumerator e) StartCoroutine(mb, e, "Start");
+                    if (Call(mb, START) is IEnumerator e) StartCoroutine(mb, e);
                 }
             }
         }
@@ -247,7 +246,7 @@ namespace UnityEngine
             if (o is GameObject go)
             {
                 List<Component> comps = Tree(go, false);
-                foreach (Component c in comps) if (c is MonoBehaviour mb && !mb.m_Dead) { StopCoroutines(mb, null); Disable(mb); }
+                foreach (Component c in comps) if (c is MonoBehaviour mb && !mb.m_Dead) { StopCoroutines(mb); Disable(mb); }
                 foreach (Component c in comps) if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Dead) Call(mb, ONDESTROY);
                 go.m_Transform.SetParentNoNotify(null);
                 foreach (Component c in comps) { Kill(c); c.m_GameObject.m_Dead = true; }
@@ -255,17 +254,23 @@ namespace UnityEngine
             else if (o is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
             else if (o is Component c)
             {
-                if (c is MonoBehaviour mb) { StopCoroutines(mb, null); Disable(mb); if (mb.m_Awoken) Call(mb, ONDESTROY); }
+                if (c is MonoBehaviour mb) { StopCoroutines(mb); Disable(mb); if (mb.m_Awoken) Call(mb, ONDESTROY); }
                 c.m_GameObject.m_Components.Remove(c);
                 Kill(c);
             }
             else o.m_Dead = true;
         }
 
+        // destroys the live root objects whose scene passes the test
+        static void DestroyRoots(Predicate<SceneData> inScene)
+        {
+            foreach (GameObject go in objects.ToArray()) if (!go.m_Dead && go.m_Transform.m_Parent == null && inScene(go.m_Scene)) DestroyNow(go);
+        }
+
         static void Kill(Component c)
         {
             c.m_Dead = true;
-            if (c is MonoBehaviour mb) { StopCoroutines(mb, null); CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvoke(mb, null); }
         }
 
         static void RunDestroys()
@@ -281,13 +286,13 @@ namespace UnityEngine
         }
 
         // ---- coroutines
-        const int NEXTFRAME = 0, SECONDS = 1, ENDOFFRAME = 2, FIXED = 3, CUSTOM = 4, ASYNC = 5, CHILD = 6;
+        const int NEXTFRAME = 0, SECONDS = 1, ENDOFFRAME = 2, CUSTOM = 3, ASYNC = 4;
 
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!mb.m_GameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!"); return null; }
-            var c = new Coroutine { m_Owner = mb, m_Routine = routine, m_Name = name };
+            var c = new Coroutine { m_Owner = mb, m_Routine = routine };
             coroutines.Add(c);
             Step(c);
             return c;
@@ -300,46 +305,21 @@ namespace UnityEngine
             try { more = c.m_Routine.MoveNext(); }
             catch (Exception e) { LogException(e); more = false; }
             if (c.m_Done) return;
-            if (!more) { Finish(c); return; }
+            if (!more) { c.m_Done = true; return; }
             object y = c.m_Routine.Current;
             c.m_Frame = Time.frameCount; c.m_Wait = y; c.m_Kind = NEXTFRAME;
             switch (y)
             {
                 case WaitForSeconds w: c.m_Kind = SECONDS; c.m_Until = Time.time + w.m_Seconds; break;
                 case WaitForEndOfFrame _: c.m_Kind = ENDOFFRAME; break;
-                case WaitForFixedUpdate _: c.m_Kind = FIXED; break;
-                case Coroutine co: if (!co.m_Done) { c.m_Kind = CHILD; co.m_Waiters.Add(c); } break;
                 case AsyncOperation _: c.m_Kind = ASYNC; break;
                 case CustomYieldInstruction _: c.m_Kind = CUSTOM; break;
-                case IEnumerator e:
-                    var child = new Coroutine { m_Owner = c.m_Owner, m_Routine = e };
-                    coroutines.Add(child);
-                    c.m_Nested = child; c.m_Kind = CHILD; child.m_Waiters.Add(c);
-                    Step(child);
-                    break;
             }
         }
 
-        static void Finish(Coroutine c)
+        static void StopCoroutines(MonoBehaviour mb)
         {
-            c.m_Done = true;
-            // a waiter that yielded in this very frame goes on in the next one
-            foreach (Coroutine w in c.m_Waiters.ToArray())
-                if (!w.m_Done && w.m_Kind == CHILD && (ReferenceEquals(w.m_Wait, c) || ReferenceEquals(w.m_Wait, c.m_Routine)))
-                {
-                    if (w.m_Frame == Time.frameCount) w.m_Kind = NEXTFRAME; else Step(w);
-                }
-        }
-
-        static void Stop(Coroutine c)
-        {
-            c.m_Done = true;
-            if (c.m_Nested != null) Stop(c.m_Nested);
-        }
-
-        internal static void StopCoroutines(MonoBehaviour mb, Predicate<Coroutine> which)
-        {
-            foreach (Coroutine c in coroutines) if (!c.m_Done && ReferenceEquals(c.m_Owner, mb) && (which == null || which(c))) Stop(c);
+            foreach (Coroutine c in coroutines) if (ReferenceEquals(c.m_Owner, mb)) c.m_Done = true;
         }
 
         static void RunCoroutines(int phase)
@@ -355,10 +335,9 @@ namespace UnityEngine
                     case ASYNC: go = phase == UPDATE && later && ((AsyncOperation)c.m_Wait).isDone; break;
                     case CUSTOM:
                         try { go = phase == UPDATE && later && !((CustomYieldInstruction)c.m_Wait).keepWaiting; }
-                        catch (Exception e) { LogException(e); Stop(c); go = false; }
+                        catch (Exception e) { LogException(e); c.m_Done = true; go = false; }
                         break;
                     case ENDOFFRAME: go = phase == ENDOFFRAME; break;
-                    case FIXED: go = phase == FIXED; break;
                     default: go = false; break;
                 }
                 if (go) Step(c);
@@ -384,7 +363,7 @@ namespace UnityEngine
                 while (!i.dead && Time.time >= i.time)
                 {
                     if (i.mb.m_Dead) { i.dead = true; break; }
-                    if (i.rate > 0) i.time += i.rate; else i.dead = true;
+                    i.time += i.rate;
                     SendTo(i.mb, i.name, null);
                 }
             invokes.RemoveAll(i => i.dead);
@@ -405,7 +384,6 @@ namespace UnityEngine
                 {
                     Each(FIXEDUPDATE);
                     Physics.Step(Time.deltaTime);
-                    RunCoroutines(FIXED);
                 }
                 if (Input.GetMouseButtonDown(0))
                 {
@@ -453,7 +431,7 @@ namespace UnityEngine
             loading = false;
             deferred.Clear(); sceneOps.Clear();
             // scripts are told as at quit, so they let go of static events
-            foreach (GameObject go in objects.ToArray()) if (!go.m_Dead && go.m_Transform.m_Parent == null) DestroyNow(go);
+            DestroyRoots(d => true);
             foreach (GameObject go in objects) { go.m_Dead = true; foreach (Component c in go.m_Components) c.m_Dead = true; }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear();
             pendingStart.Clear(); delayed.Clear(); destroyQueue.Clear(); registered.Clear();

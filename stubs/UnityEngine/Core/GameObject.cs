@@ -35,7 +35,6 @@ namespace UnityEngine
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => !m_Dead && !m_Asset && m_Active && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy);
         public Scene scene => new Scene(m_Scene);
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -64,8 +63,7 @@ namespace UnityEngine
             if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform)) return m_Transform.ReplaceWith(new RectTransform());
             if (componentType == typeof(Transform) || componentType == typeof(RectTransform)) return m_Transform;
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+                if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = Attach(componentType);
             if (activeInHierarchy) Engine.Activate(c);
             return c;
@@ -109,7 +107,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.objects) if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { foreach (GameObject go in Engine.objects) if (go.tag == tag && go.activeInHierarchy) return go; return null; }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.FindAll(go => go.tag == tag && go.activeInHierarchy).ToArray(); }
 
@@ -128,29 +125,19 @@ namespace UnityEngine
             return go;
         }
 
-        public void SendMessage(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, 0); }
-        public void SendMessage(string methodName, object value) { Send(methodName, value, SendMessageOptions.RequireReceiver, 0); }
-        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, options, 0); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, options, 0); }
-        public void BroadcastMessage(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, 1); }
-        public void BroadcastMessage(string methodName, object parameter) { Send(methodName, parameter, SendMessageOptions.RequireReceiver, 1); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, null, options, 1); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Send(methodName, parameter, options, 1); }
-        public void SendMessageUpwards(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, 2); }
-        public void SendMessageUpwards(string methodName, object value) { Send(methodName, value, SendMessageOptions.RequireReceiver, 2); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { Send(methodName, null, options, 2); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Send(methodName, value, options, 2); }
+        public void SendMessage(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, false); }
+        public void SendMessage(string methodName, object value) { Send(methodName, value, SendMessageOptions.RequireReceiver, false); }
+        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, options, false); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, options, false); }
+        public void BroadcastMessage(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, true); }
 
-        // dir: 0 this object, 1 and its children, 2 and its parents; inactive objects get no messages
-        void Send(string name, object arg, SendMessageOptions options, int dir)
+        // to this object, or to it and its children; inactive objects get no messages
+        void Send(string name, object arg, SendMessageOptions options, bool children)
         {
-            var targets = new List<GameObject>();
-            if (dir == 1) foreach (Transform t in GetComponentsInChildren<Transform>()) targets.Add(t.gameObject);
-            else for (Transform t = m_Transform; t != null; t = dir == 2 ? t.m_Parent : null) targets.Add(t.gameObject);
             bool received = false;
-            foreach (GameObject go in targets)
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.m_Components.ToArray())
+            foreach (Transform t in children ? GetComponentsInChildren<Transform>() : new[] { m_Transform })
+                if (t.gameObject.activeInHierarchy)
+                    foreach (Component c in t.gameObject.m_Components.ToArray())
                         if (c is MonoBehaviour && !c.m_Dead) received |= Engine.SendTo(c, name, arg);
             if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
         }

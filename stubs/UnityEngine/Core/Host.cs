@@ -5,11 +5,11 @@
 //                                Update, coroutines + invokes, LateUpdate, OnGUI, OnRenderImage, end-of-frame coroutines, destroys
 //   input setters                take effect at the next Frame and stay until changed (Click releases by itself a frame later);
 //                                SetTouches gives the fingers held now: phases and deltas follow by fingerId
-//   SetScreen(w, h[, o])         screen size and orientation (default 1080x1920 portrait)
+//   SetScreen(w, h)              screen size, landscape when wider than high (default 1080x1920 portrait)
 //   Prefab(go)                   makes go (a root) a prefab asset: in no scene, never live (no Awake, Update, Find), so
 //                                mark it before adding components or inside a scene builder; its Instantiate copies are
 //                                ordinary live objects, active when go's activeSelf is
-//   RegisterScene(name, builder) makes a scene loadable by SceneManager (build index = registration order); the builder
+//   RegisterScene(name, builder) makes a scene loadable by SceneManager; the builder
 //                                creates its objects in code, which get Awake/OnEnable once it returns
 using System;
 
@@ -30,7 +30,6 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) Engine.Frame(dt);
         }
 
-        public static void SetMousePosition(Vector2 p) { Input.s_ReqMouse = p; }
         public static void SetMousePosition(Vector3 p) { Input.s_ReqMouse = p; }
         public static void SetMouseButton(int button, bool down) { Input.s_ReqButtons[button] = down; }
         public static void Click(Vector2 screenPos) { Input.s_ReqMouse = screenPos; Input.s_ReqButtons[0] = true; Input.s_ReleaseNext = true; }
@@ -39,8 +38,7 @@ namespace UnityEngine
         public static void SetAxis(string axis, float value) { Input.s_Axes[axis] = value; }
         public static void SetAcceleration(Vector3 a) { Input.acceleration = a; }
         public static void SetGyroAttitude(Quaternion q) { Input.gyro.m_Attitude = q; }
-        public static void SetScreen(int width, int height) { Screen.Set(width, height, width > height ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait); }
-        public static void SetScreen(int width, int height, ScreenOrientation orientation) { Screen.Set(width, height, orientation); }
+        public static void SetScreen(int width, int height) { Screen.Set(width, height); }
 
         public static GameObject Prefab(GameObject go)
         {

@@ -7,21 +7,13 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        // the host's clock: the sum of the frames' unscaled times
-        public static float realtimeSinceStartup => unscaledTime;
+        // the host's clock: the sum of the frames' times
+        public static float realtimeSinceStartup => time;
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        internal static void Advance(float dt)
-        {
-            unscaledDeltaTime = dt; deltaTime = dt * timeScale;
-            time += deltaTime; unscaledTime += dt; frameCount++;
-        }
-        internal static void ResetState() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
+        internal static void Advance(float dt) { deltaTime = dt; time += dt; frameCount++; }
+        internal static void ResetState() { deltaTime = time = 0; frameCount = 0; }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -32,7 +24,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -74,22 +65,9 @@ namespace UnityEngine
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static Touch GetTouch(int index) { return s_Touches[index]; }
 
-        public static bool GetKey(KeyCode key) { return key >= KeyCode.Mouse0 ? GetMouseButton(key - KeyCode.Mouse0) : s_CurKeys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return key >= KeyCode.Mouse0 ? GetMouseButtonDown(key - KeyCode.Mouse0) : s_CurKeys.Contains(key) && !s_PrevKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return key >= KeyCode.Mouse0 ? GetMouseButtonUp(key - KeyCode.Mouse0) : !s_CurKeys.Contains(key) && s_PrevKeys.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(Key(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Key(name)); }
-        static KeyCode Key(string name)
-        {
-            string n = name.Trim().ToLowerInvariant();
-            if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
-            if (n.Length == 1 && char.IsDigit(n[0])) return KeyCode.Alpha0 + (n[0] - '0');
-            if (Enum.TryParse(n, true, out KeyCode k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
+        public static bool GetKeyDown(KeyCode key) { return s_CurKeys.Contains(key) && !s_PrevKeys.Contains(key); }
 
-        // axes the host set win; otherwise mouse motion (sensitivity 0.1) and arrow/WASD keys
+        // axes the host set win; otherwise mouse motion (sensitivity 0.1)
         public static float GetAxis(string axisName)
         {
             if (s_Axes.TryGetValue(axisName, out float v)) return v;
@@ -97,13 +75,9 @@ namespace UnityEngine
             {
                 case "Mouse X": return (s_Mouse.x - s_PrevMouse.x) * 0.1f;
                 case "Mouse Y": return (s_Mouse.y - s_PrevMouse.y) * 0.1f;
-                case "Horizontal": return Keys(KeyCode.RightArrow, KeyCode.D) - Keys(KeyCode.LeftArrow, KeyCode.A);
-                case "Vertical": return Keys(KeyCode.UpArrow, KeyCode.W) - Keys(KeyCode.DownArrow, KeyCode.S);
             }
             return 0f;
         }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-        static float Keys(KeyCode a, KeyCode b) { return s_CurKeys.Contains(a) || s_CurKeys.Contains(b) ? 1f : 0f; }
 
         public static Vector3 acceleration { get; internal set; }
         public static Gyroscope gyro => s_Gyro;
@@ -120,7 +94,7 @@ namespace UnityEngine
             {
                 int k = Array.FindIndex(s_Touches, o => o.fingerId == t.fingerId && o.phase != TouchPhase.Ended);
                 Touch n = t;
-                n.deltaTime = dt; n.tapCount = Math.Max(1, t.tapCount);
+                n.deltaTime = dt;
                 n.deltaPosition = k < 0 ? Vector2.zero : t.position - s_Touches[k].position;
                 n.phase = k < 0 ? TouchPhase.Began : n.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
                 list.Add(n);
@@ -153,26 +127,12 @@ namespace UnityEngine
 
     public static class Screen
     {
-        internal static int s_Width = 1080, s_Height = 1920;
-        static ScreenOrientation s_Orientation = ScreenOrientation.Portrait;
-
-        public static int width => s_Width;
-        public static int height => s_Height;
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
         public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        // turning the screen to portrait or landscape swaps its sides when they do not fit
-        public static ScreenOrientation orientation
-        {
-            get { return s_Orientation; }
-            set
-            {
-                s_Orientation = value;
-                bool portrait = value == ScreenOrientation.Portrait || value == ScreenOrientation.PortraitUpsideDown;
-                bool landscape = value == ScreenOrientation.LandscapeLeft || value == ScreenOrientation.LandscapeRight;
-                if ((portrait && s_Width > s_Height) || (landscape && s_Height > s_Width)) (s_Width, s_Height) = (s_Height, s_Width);
-            }
-        }
-        internal static void Set(int w, int h, ScreenOrientation o) { s_Width = w; s_Height = h; s_Orientation = o; }
-        internal static void ResetState() { Set(1080, 1920, ScreenOrientation.Portrait); fullScreen = true; sleepTimeout = SleepTimeout.SystemSetting; }
+        public static ScreenOrientation orientation { get; private set; } = ScreenOrientation.Portrait;
+        internal static void Set(int w, int h) { width = w; height = h; orientation = w > h ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait; }
+        internal static void ResetState() { Set(1080, 1920); fullScreen = true; sleepTimeout = SleepTimeout.SystemSetting; }
     }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return m_Id; }
 
         public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.m_Dead; }
         public static bool operator ==(Object x, Object y)
@@ -51,26 +50,19 @@ namespace UnityEngine
             Engine.SetScene(go, Engine.ddol);
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type) { var a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
-        public static Object[] FindObjectsOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object { T[] a = FindObjectsOfType<T>(); return a.Length > 0 ? a[0] : null; }
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
-            var list = new List<Object>();
+            var list = new List<T>();
             foreach (GameObject go in Engine.objects)
             {
-                if (go.m_Dead || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) list.Add(go);
-                foreach (Component c in go.m_Components) if (type.IsInstanceOfType(c)) list.Add(c);
+                if (!go.activeInHierarchy) continue;
+                if (go is T g) list.Add(g);
+                foreach (Component c in go.m_Components) if (c is T t) list.Add(t);
             }
             return list.ToArray();
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null, true, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, true, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null, null); }
@@ -127,22 +119,19 @@ namespace UnityEngine
         static readonly Dictionary<(Type, bool), FieldInfo[]> s_Fields = new Dictionary<(Type, bool), FieldInfo[]>();
         static FieldInfo[] Fields(Type type, bool skipNonSerialized)
         {
-            lock (s_Fields)
+            if (s_Fields.TryGetValue((type, skipNonSerialized), out var fs)) return fs;
+            var list = new List<FieldInfo>();
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
             {
-                if (s_Fields.TryGetValue((type, skipNonSerialized), out var fs)) return fs;
-                var list = new List<FieldInfo>();
-                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-                {
-                    // the engine's own bookkeeping is set up by the clone itself
-                    if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(GameObject)) continue;
-                    bool script = t.Assembly != typeof(Object).Assembly;
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if ((!skipNonSerialized || !f.IsDefined(typeof(NonSerializedAttribute), false))
-                            // a script's field is copied only where Unity serializes it; the rest keep their initial values
-                            && (!script || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && Serialized(f.FieldType)))) list.Add(f);
-                }
-                return s_Fields[(type, skipNonSerialized)] = list.ToArray();
+                // the engine's own bookkeeping is set up by the clone itself
+                if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(GameObject)) continue;
+                bool script = t.Assembly != typeof(Object).Assembly;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((!skipNonSerialized || !f.IsDefined(typeof(NonSerializedAttribute), false))
+                        // a script's field is copied only where Unity serializes it; the rest keep their initial values
+                        && (!script || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && Serialized(f.FieldType)))) list.Add(f);
             }
+            return s_Fields[(type, skipNonSerialized)] = list.ToArray();
         }
 
         static bool Serialized(Type t)

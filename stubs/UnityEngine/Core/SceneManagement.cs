@@ -5,11 +5,9 @@ namespace UnityEngine
 {
     internal sealed class SceneData
     {
-        static int s_Handles;
         internal readonly string name;
-        internal readonly int buildIndex, handle = ++s_Handles;
         internal bool isLoaded;
-        internal SceneData(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
+        internal SceneData(string name) { this.name = name; }
     }
 }
 
@@ -22,9 +20,7 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData d;
         internal Scene(SceneData d) { this.d = d; }
         public string name => d?.name;
-        public int buildIndex => d != null ? d.buildIndex : -1;
         public bool isLoaded => d != null && d.isLoaded;
-        public int handle => d != null ? d.handle : 0;
         public bool IsValid() { return d != null; }
         public GameObject[] GetRootGameObjects()
         {
@@ -32,10 +28,6 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in Engine.objects) if (!go.m_Dead && go.m_Scene == d && go.m_Transform.m_Parent == null) l.Add(go);
             return l.ToArray();
         }
-        public static bool operator ==(Scene a, Scene b) { return a.d == b.d; }
-        public static bool operator !=(Scene a, Scene b) { return a.d != b.d; }
-        public override bool Equals(object o) { return o is Scene s && s.d == d; }
-        public override int GetHashCode() { return handle; }
     }
 
     // loads and unloads happen at the start of the next frame; async loads take one more frame
@@ -53,19 +45,16 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name) { return new Scene(Engine.scenes.Find(s => s.name == name)); }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Queue(sceneName, mode, null); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Queue(Name(sceneBuildIndex), mode, null); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Queue(sceneName, mode, new AsyncOperation(false)); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return Queue(Name(sceneBuildIndex), mode, new AsyncOperation(false)); }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
+            Scene scene = GetSceneByName(sceneName);
             if (!scene.isLoaded) { Debug.LogError("Scene to unload is invalid"); return null; }
             var op = new AsyncOperation(false);
             Engine.sceneOps.Add(new Engine.SceneOp { op = op, unload = scene.d });
             return op;
         }
 
-        static string Name(int index) { return index >= 0 && index < Engine.registered.Count ? Engine.registered[index].name : "#" + index; }
         static AsyncOperation Queue(string name, LoadSceneMode mode, AsyncOperation op)
         {
             if (!Engine.registered.Exists(r => r.name == name))

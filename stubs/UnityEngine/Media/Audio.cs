@@ -28,12 +28,11 @@ namespace UnityEngine.Video
         public string url { get; set; }
         public Camera targetCamera { get; set; }
         public bool isPlaying { get; private set; }
-        public bool isPrepared { get; private set; }
         public long frame { get; set; }
         public ulong frameCount { get { return 0; } } // unknown: nothing is decoded
-        public void Prepare() { isPrepared = true; }
-        public void Play() { isPrepared = true; isPlaying = true; }
+        public void Prepare() { }
+        public void Play() { isPlaying = true; }
         public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; isPrepared = false; frame = 0; }
+        public void Stop() { isPlaying = false; frame = 0; }
     }
 }

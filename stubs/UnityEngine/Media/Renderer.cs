@@ -17,7 +17,7 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return mats.Length > 0 ? mats[0] : null; }
-            set { Material[] m = mats.Length > 0 ? (Material[])mats.Clone() : new Material[1]; m[0] = value; mats = m; }
+            set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
         }
 
         // First access gives this renderer its own copies, named "<name> (Instance)".
@@ -25,10 +25,8 @@ namespace UnityEngine
         {
             get
             {
-                Material[] m = (Material[])mats.Clone();
-                for (int i = 0; i < m.Length; i++) m[i] = Own(m[i]);
-                mats = m;
-                return (Material[])m.Clone();
+                for (int i = 0; i < mats.Length; i++) mats[i] = Own(mats[i]);
+                return (Material[])mats.Clone();
             }
             set { sharedMaterials = value; foreach (Material m in mats) if (m != null) m.owner = this; }
         }
@@ -38,9 +36,7 @@ namespace UnityEngine
             get
             {
                 if (mats.Length == 0 || mats[0] == null) return null;
-                Material o = Own(mats[0]);
-                if (!ReferenceEquals(o, mats[0])) sharedMaterial = o;
-                return o;
+                return mats[0] = Own(mats[0]);
             }
             set { sharedMaterial = value; if (value != null) value.owner = this; }
         }

@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine: Camera (perspective projection from fieldOfView, the view size and the transform; looks down its +Z).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -9,19 +8,8 @@ namespace UnityEngine
         public float fieldOfView = 60f, nearClipPlane = 0.3f;
         public RenderTexture targetTexture;
 
-        static bool On(Camera c) => c != null && c.enabled && c.gameObject.activeInHierarchy;
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera c in FindObjectsOfType<Camera>()) if (On(c) && c.gameObject.tag == "MainCamera") return c;
-                return null;
-            }
-        }
-        public static Camera[] allCameras
-        {
-            get { var l = new List<Camera>(); foreach (Camera c in FindObjectsOfType<Camera>()) if (On(c)) l.Add(c); return l.ToArray(); }
-        }
+        public static Camera main => Array.Find(allCameras, c => c.gameObject.tag == "MainCamera");
+        public static Camera[] allCameras => Array.FindAll(FindObjectsOfType<Camera>(), c => c != null && c.isActiveAndEnabled);
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;

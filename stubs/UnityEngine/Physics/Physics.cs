@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
 
     public class Rigidbody : Component
     {
@@ -16,9 +16,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (mode == ForceMode.Force) accel += force / mass;
-            else if (mode == ForceMode.Acceleration) accel += force;
-            else if (mode == ForceMode.Impulse) dv += force / mass;
-            else dv += force;
+            else dv += force / mass;
         }
         internal void Integrate(float dt)
         {

@@ -7,51 +7,14 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
-    public abstract class UnityEventBase
+    [Serializable]
+    public class UnityEvent
     {
         // runtime listeners, as in Unity not copied with the object
-        [NonSerialized] List<Delegate> m_Calls;
-        List<Delegate> Calls => m_Calls ?? (m_Calls = new List<Delegate>());
-        internal void Add(Delegate call) { Calls.Add(call); }
-        internal void Remove(Delegate call) { Calls.RemoveAll(c => c.Equals(call)); }
-        internal Delegate[] Snapshot() { return Calls.ToArray(); }
-        public void RemoveAllListeners() { Calls.Clear(); }
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
-        public void Invoke() { foreach (UnityAction c in Snapshot()) c(); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Snapshot()) c(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in Snapshot()) c(arg0, arg1); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> c in Snapshot()) c(arg0, arg1, arg2); }
+        [NonSerialized] List<UnityAction> m_Calls;
+        public void AddListener(UnityAction call) { (m_Calls ??= new List<UnityAction>()).Add(call); }
+        public void Invoke() { if (m_Calls != null) foreach (UnityAction c in m_Calls.ToArray()) c(); }
     }
 }
 
@@ -78,19 +41,14 @@ namespace UnityEngine.Assertions
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public abstract class Graphic : UIBehaviour
-    {
-        public Color color = Color.white;
-    }
+    public abstract class Graphic : UIBehaviour { }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
         float m_FillAmount = 1f;
@@ -105,10 +63,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
-        ButtonClickedEvent m_OnClick;
-        public ButtonClickedEvent onClick { get { return m_OnClick ?? (m_OnClick = new ButtonClickedEvent()); } set { m_OnClick = value; } }
+        public UnityEvent onClick { get; set; } = new UnityEvent();
     }
 
     public class InputField : Selectable
