@@ -34,7 +34,12 @@ namespace Tests.Games2
         public static Vector3 Screen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
         // press on the frame after, release on the next
         public static void Click(Vector3 world) { Host.Click(Screen(world)); Host.Frame(); Host.Frame(); }
-        public static void Data() => Host.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "games2-" + Guid.NewGuid().ToString("N")));
+        public static void Data()
+        {
+            string d = Path.Combine(Path.GetTempPath(), "games2-" + Environment.ProcessId);
+            if (Directory.Exists(d)) Directory.Delete(d, true);
+            Host.SetPersistentDataPath(d);
+        }
         public static void Near(Vector3 a, Vector3 b, float eps = 1e-3f) => Assert.True((a - b).magnitude < eps, a + " != " + b);
     }
 }

@@ -22,7 +22,7 @@ namespace Tests.Scanner
 
         // the data folders of this test run, under one folder deleted when the process ends
         static readonly string Root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scanner-test-" + Guid.NewGuid().ToString("N"))).FullName;
-        static ScannerHarness() { AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(Root, true); }
+        static ScannerHarness() { AppDomain.CurrentDomain.ProcessExit += (s, e) => { Svr?.Dispose(); Directory.Delete(Root, true); }; }
 
         public static string NewDir() => Path.Combine(Root, Guid.NewGuid().ToString("N"));
 
