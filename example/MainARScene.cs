@@ -27,7 +27,7 @@ public static class MainARScene
 {
     public static MainARParts Parts;
 
-    // Registers MainAR, SampleScene, VRCubeVideo and ChangeScene, loads MainAR and runs its first frame (Awake, Start).
+    // Registers MainAR, SampleScene, VRCubeVideo, ChangeScene and the SampleCube prefab, loads MainAR and runs its first frame (Awake, Start).
     public static MainARParts Build()
     {
         RegisterScenes();
@@ -47,6 +47,28 @@ public static class MainARScene
             new GameObject("Back").AddComponent<Back2Scene>();
         });
         Host.RegisterScene("ChangeScene", () => new GameObject("ChangeScene").AddComponent<ChangeScene>());
+        Host.RegisterAsset("SampleCube", SampleCube);
+    }
+
+    // the prefab of the sample bundle: the user-action slots the server fills (text, sprite, animator, toggle 1 and 2), shaken to ask
+    static GameObject SampleCube()
+    {
+        var cube = new GameObject("SampleCube");
+        var user = cube.AddComponent<UserController>();
+        user.assetbunleName = "SampleCube";
+        user.sprites = new[] { BlankSprite("sprite0", 4), BlankSprite("sprite1", 4), BlankSprite("sprite2", 4) };
+        for (int i = 1; i <= 2; i++)
+        {
+            var text = Child("text" + i, cube.transform).gameObject;
+            text.AddComponent<MeshRenderer>();
+            typeof(UserController).GetField("text" + i).SetValue(user, text.AddComponent<TextMesh>());
+            typeof(UserController).GetField("sprite" + i).SetValue(user, Child("sprite" + i, cube.transform).gameObject.AddComponent<SpriteRenderer>());
+            typeof(UserController).GetField("anim" + i).SetValue(user, Child("anim" + i, cube.transform).gameObject.AddComponent<Animator>());
+            typeof(UserController).GetField("actUnAct" + i).SetValue(user, Child("toggle" + i, cube.transform).gameObject);
+        }
+        user.actUnAct1.SetActive(false);
+        cube.AddComponent<ShakeObject>().userctrler = user;
+        return cube;
     }
 
     // the scene of the sample bundle: Media fills two pictures and a video screen
@@ -91,7 +113,12 @@ public static class MainARScene
         var device = dev.AddComponent<Device>();
         p.deviceConnector = dev.AddComponent<DeviceConnector>();
         p.deviceConnector.device = device;
-        new GameObject("SceneMgr") { tag = "SceneMgr" }.AddComponent<SceneMgr>();
+        // under the Device object, which DeviceConnector keeps on load, so it outlives MainAR when the app launches into another scene
+        var sceneMgr = Child("SceneMgr", dev.transform).gameObject;
+        sceneMgr.tag = "SceneMgr";
+        sceneMgr.AddComponent<SceneMgr>();
+        var slam = new GameObject("SlamActive").AddComponent<SlamActive>();
+        slam.slamScene = p.slamScene; slam.slamTracker = p.slamSceneTacker; slam.qrScanner = p.qrScanner; slam.imgTracker = p.tracker;
 
         // prefabs (assets, not in the scene)
         var imageTargetPrefab = Host.Prefab(new GameObject("ImageTarget"));

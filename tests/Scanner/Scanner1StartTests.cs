@@ -94,11 +94,19 @@ namespace Tests.Scanner
         public void A19_HostLaunchSceneIsEnteredInsteadOfScanner()
         {
             Start(launch: lp => { ChangeScene.isMultiScene = true; CymeRioUnityConnector.LaunchScene = "SampleScene"; });
-            Run(0.2f);
+            Assert.True(Until(() => Config.local_ARData.size() >= 3));
+            Run(1f);
             Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
             Assert.True(Util.isOtherScene);
             Assert.Null(Object.FindObjectOfType<MainAR>());
             Assert.NotNull(Object.FindObjectOfType<Media>());
+            // the AR data that MainAR.Start asked for arrives after MainAR is gone and builds no targets
+            Assert.Null(Object.FindObjectOfType<CymeRioImageTargetBehaviour>());
+            // its back button finds the SceneMgr kept with the Device object; without MainAR that exits the scanner
+            Host.ClickGUI(new Vector2(75, 75));
+            Run(0.1f);
+            Assert.Equal(1, Host.QuitCount);
+            Assert.Contains(CymeRioUnityConnector.Received, m => m.Contains("\"exit\""));
             Start(launch: lp => { ChangeScene.isMultiScene = true; CymeRioUnityConnector.LaunchScene = "MainAR"; });
             Run(0.2f);
             Assert.Equal("MainAR", SceneManager.GetActiveScene().name);

@@ -40,28 +40,21 @@ namespace Tests.Scanner
         public void A21_UserAction()
         {
             Start(until: () => Target(U + "11") != null);
-            var go = LoadBundle(Found(U + "11", "m11")).transform.Find("SampleCube").gameObject;
-            var uc = Ctl<UserController>(go);
-            var shake = go.AddComponent<ShakeObject>();
-            shake.userctrler = uc;
-            shake.effect = new GameObject("effect");
-            shake.effect.SetActive(false);
+            // the bundle's prefab as the start builds it: UserController slots and a ShakeObject calling it
+            var uc = LoadBundle(Found(U + "11", "m11")).transform.Find("SampleCube").GetComponent<UserController>();
             Run(0.1f);
             int vib = Host.Vibrations;
             Host.SetAcceleration(new Vector3(0, 2.5f, 0));
             Host.Frame(0.05f);
             Host.SetAcceleration(new Vector3(0, 1, 0));
-            Assert.True(Until(() => Txt(uc, 1) == "Hello u1001"));
-            Assert.True(shake.effect.activeSelf);
+            Assert.True(Until(() => uc.text1.text == "Hello u1001"));
             Assert.Equal(vib + 1, Host.Vibrations);
-            Assert.Equal("Score: 42", Txt(uc, 2));
-            Assert.Equal("", Txt(uc, 3));
-            Assert.Same(sprites[1], uc.sprite1.sprite);
-            Assert.Same(sprites[2], uc.sprite2.sprite);
-            Assert.Null(uc.sprite3.sprite);
+            Assert.Equal("Score: 42", uc.text2.text);
+            Assert.Same(uc.sprites[1], uc.sprite1.sprite);
+            Assert.Same(uc.sprites[2], uc.sprite2.sprite);
             Assert.True(Anim(uc, 1, "Idle") && Anim(uc, 2, "Jump"));
-            Assert.True(Act(uc, 1).activeSelf);
-            Assert.False(Act(uc, 2).activeSelf);
+            Assert.True(uc.actUnAct1.activeSelf);
+            Assert.False(uc.actUnAct2.activeSelf);
             Run(0.5f);
             Assert.Equal(vib + 1, Host.Vibrations);
         }

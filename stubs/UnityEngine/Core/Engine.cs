@@ -44,9 +44,10 @@ namespace UnityEngine
             foreach (Transform c in go.m_Transform.m_Children) SetScene(c.gameObject, s);
         }
 
+        // the loads and unloads asked for before this frame; those a loaded scene's Awake asks for wait for the next one
         static void RunSceneOps()
         {
-            while (sceneOps.Count > 0)
+            for (int n = sceneOps.Count; n > 0; n--)
             {
                 SceneOp s = sceneOps[0];
                 if (s.unload != null)
@@ -429,7 +430,7 @@ namespace UnityEngine
         internal static void ResetState()
         {
             loading = false;
-            deferred.Clear(); sceneOps.Clear();
+            deferred.Clear(); sceneOps.Clear(); AssetBundle.builders.Clear();
             // scripts are told as at quit, so they let go of static events
             DestroyRoots(d => true);
             foreach (GameObject go in objects) { go.m_Dead = true; foreach (Component c in go.m_Components) c.m_Dead = true; }

@@ -28,7 +28,8 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public Transform transform => m_Transform;
+        // a destroyed object's transform throws, as in the engine
+        public Transform transform => m_Dead ? throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.") : m_Transform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }

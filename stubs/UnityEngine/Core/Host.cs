@@ -11,6 +11,7 @@
 //                                ordinary live objects, active when go's activeSelf is
 //   RegisterScene(name, builder) makes a scene loadable by SceneManager; the builder
 //                                creates its objects in code, which get Awake/OnEnable once it returns
+//   RegisterAsset(name, builder) a bundle's asset of that name (e.g. "SampleCube.prefab") is the prefab the builder makes
 using System;
 
 namespace UnityEngine
@@ -55,5 +56,7 @@ namespace UnityEngine
             int i = Engine.registered.FindIndex(r => r.name == name);
             if (i >= 0) Engine.registered[i] = (name, builder); else Engine.registered.Add((name, builder));
         }
+
+        public static void RegisterAsset(string name, Func<GameObject> builder) { AssetBundle.builders[AssetBundle.Key(name)] = builder; }
     }
 }

@@ -34,12 +34,16 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? Parse(File.ReadAllBytes(path), path) : null; }
 
-        // An asset listed in the bundle (matched by file name without extension, any case) is a blank GameObject.
+        internal static readonly Dictionary<string, Func<GameObject>> builders = new Dictionary<string, Func<GameObject>>();
+        internal static string Key(string name) { return Path.GetFileNameWithoutExtension(name ?? "").ToLowerInvariant(); }
+
+        // An asset listed in the bundle (matched by file name without extension, any case) is the prefab its registered builder makes, else a blank GameObject.
         public Object LoadAsset(string name)
         {
-            string key = Path.GetFileNameWithoutExtension(name ?? "").ToLowerInvariant();
-            if (!Array.Exists(assets, a => Path.GetFileNameWithoutExtension(a).ToLowerInvariant() == key)) return null;
-            if (!made.TryGetValue(key, out Object o) || o == null) made[key] = o = new GameObject(Path.GetFileNameWithoutExtension(name));
+            string key = Key(name);
+            if (!Array.Exists(assets, a => Key(a) == key)) return null;
+            if (!made.TryGetValue(key, out Object o) || o == null)
+                made[key] = o = builders.TryGetValue(key, out Func<GameObject> build) ? Host.Prefab(build()) : new GameObject(Path.GetFileNameWithoutExtension(name));
             return o;
         }
     }
