@@ -31,7 +31,7 @@ public class UIButtonMgr : MonoBehaviour
             if (eventOnARDialogClose != null)
                 eventOnARDialogClose();
             if (curCloneImageTargetBH != null)
-                curCloneImageTargetBH.setTargetLost(curCloneImageTargetBH, FoundMode.fast);
+                curCloneImageTargetBH.setTargetLost(curCloneImageTargetBH, FoundMode.stable);
         } finally
         {
             setActive(instance.dialogclose_P, false);

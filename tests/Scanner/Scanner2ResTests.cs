@@ -222,7 +222,12 @@ namespace Tests.Scanner
             Assert.Equal(U + "03", copy.GetComponent<CymeRioImageTargetBehaviour>().rimage.uid);
             Assert.True(copy.gameObject.activeInHierarchy);
             Assert.Null(HostMsg("playVideo"));
+            Run(1.1f);
+            var err = new System.IO.StringWriter(); var stderr = System.Console.Error; System.Console.SetError(err);
             Press("dialogclose_P");
+            Run(0.5f);
+            System.Console.SetError(stderr);
+            Assert.DoesNotContain("Exception", err.ToString());
             Assert.False(UIButtonMgr.isInDialogMode);
             Assert.Equal(0, MainARScene.Parts.center.childCount);
         }
