@@ -194,6 +194,8 @@ namespace CymeRio{
 						type =t.Substring(7);
 					}
 				}
+				Interlocked.Increment (ref taskCount);
+				MNDialog.ShowYesNo("连接WIFI", "是否连接到 " + ssid + " ?", OnDialogClose);
 			}else if(text.ToLower().StartsWith("http")){
 				Util.logText("QR url http :" + text);
 				Interlocked.Increment (ref taskCount);

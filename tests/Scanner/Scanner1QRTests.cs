@@ -70,6 +70,7 @@ namespace Tests.Scanner
             Qr("WIFI:T:WPA;S:x;;");
             Qr("{base}/files/pages/web.html");
             Assert.Empty(UniWebView.OpenViews);
+            MNDialog.Answer(MNDialogResult.NO);
             Run(3.1f);
             Qr("{base}/files/pages/web.html");
             Assert.Equal(Svr.BaseUrl + "/files/pages/web.html?useruid=u1001", Web.url);
@@ -85,14 +86,17 @@ namespace Tests.Scanner
         [Fact]
         public void WifiTextIsParsedForTheConnectDialog()
         {
-            var p = Start(until: () => Util.uidMap.size() == 12);
+            Start(until: () => Util.uidMap.size() == 12);
             Qr("WIFI:T:WPA;S:ShopWifi;P:\"12345678\";;");
-            p.qrScanner.SendMessage("OnDialogClose", MNDialogResult.YES);
+            Assert.True(MNDialog.Answer(MNDialogResult.YES));
             string m = CymeRioUnityConnector.Received.Last();
             Assert.Contains("connectWifi", m);
             Assert.Contains("ShopWifi", m);
             Assert.Contains("12345678", m);
             Assert.Contains("WPA", m);
+            Run(3.1f);
+            Qr("WIFI:T:WPA;S:x;;");
+            Assert.True(MNDialog.Answer(MNDialogResult.NO));
         }
 
         [Fact]
