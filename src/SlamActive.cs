@@ -32,7 +32,9 @@ public class SlamActive : MonoBehaviour {
 		arSceneBaseBehaviour.StopTrack ();
 		CymeRio.Util.ARGCClean ();
 		qrScanner.StartScan ();
+		imgTracker.StartTrack ();
 		Object.DestroyImmediate (arSceneBaseBehaviour);
+		delSceneOject ();
 	}
 
 	GameObject obj;

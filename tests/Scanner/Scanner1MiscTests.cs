@@ -34,7 +34,7 @@ namespace Tests.Scanner
             Host.Frame(0.05f);
             Assert.Null(slam.slamTracker.GetComponent<ARSceneTrackerBehaviour>());
             Assert.False(st.IsTracking);
-            Assert.True(slam.qrScanner.IsScanning);
+            Assert.True(slam.qrScanner.IsScanning && slam.imgTracker.IsTracking && slam.slamScene.transform.childCount == 0);
             Host.Frame(0.05f);
             Assert.Contains("Start", Host.GUIText);
         }
