@@ -46,8 +46,7 @@ public class LongPress : MonoBehaviour
                         found = found.parent;
                     if (found == null)
                         return;
-                    trans = found;
-                    ObjManager.instance.targetobj = trans.gameObject;
+                    ObjManager.instance.targetobj = found.gameObject;
                 }
             }
         }

@@ -72,6 +72,8 @@ namespace Tests.SceneScripts
             Assert.Equal(Quaternion.identity, a.transform.rotation);
             Host.SetMouseButton(0, false); Host.Frame(0.1f);
             Assert.False(line.activeSelf);
+            a.SetActive(false);
+            Assert.Equal(new[] { b }, mgr.OBJ);
         }
 
         static (GameObject player, Camera cam, MouseLook4Joy look) Player()
