@@ -21,6 +21,7 @@ namespace Tanqiu
         {
 
             rig = GetComponent<Rigidbody>();
+            GameManger.gameOverAlready = false;
 
             int random = UnityEngine.Random.Range(5, 7);
             for (int i = 0; i < random; i++)

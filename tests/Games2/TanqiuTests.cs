@@ -12,7 +12,7 @@ namespace Tests.Games2
         {
             Host.Reset();
             Random.InitState(3);
-            GameManger.gameOverAlready = false;
+            GameManger.gameOverAlready = true; // as a game that ended before leaves it
             S.Cam(Vector3.zero);
             var bricks = new[] { 1, 2 }.Select(n =>
             {
