@@ -20,6 +20,7 @@ namespace BasketBall
         public GameObject objBall;
         public ShotState state = ShotState.Charging;
         float power;
+        GameObject held;
 
         void Update()
         {
@@ -30,7 +31,8 @@ namespace BasketBall
             Transform cam = Camera.main.transform;
             if (objBall == null)
             {
-                objBall = Instantiate(ballPrefab);
+                Destroy(held);
+                objBall = held = Instantiate(ballPrefab);
                 objBall.GetComponent<Rigidbody>().isKinematic = true;
                 power = 0;
             }
@@ -42,7 +44,7 @@ namespace BasketBall
                 rb.isKinematic = false;
                 rb.AddForce((cam.forward + cam.up).normalized * power, ForceMode.Impulse);
                 objBall.GetComponent<ShotBall>().ChangeActive();
-                objBall = null;
+                objBall = held = null;
                 state = ShotState.Shot;
                 StartCoroutine(Reload());
             }

@@ -102,12 +102,14 @@ namespace Tests.Games1
             Host.Run(0.3f, 0.05f);
             ga.score = 3;
             Assert.True(GameManger.gameOverAlready);
+            GameObject held = sh.objBall;
             ra.OnClickResetGame();
             Host.Frame(0.05f);
             Assert.False(ra.ResetGame || GameManger.gameOverAlready || hoop.activeSelf);
             Assert.Equal(0, ga.score);
             Host.Run(1f, 0.05f);
             Assert.True(hoop.activeSelf);
+            Assert.True(held == null && sh.objBall != null);
             Assert.InRange(tm.timer, 98.9f, 99.1f);
             Assert.Equal("00:01:39", txt.text);
         }
