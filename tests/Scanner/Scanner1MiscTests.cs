@@ -12,14 +12,8 @@ namespace Tests.Scanner
         [Fact]
         public void A22_SlamStartAndStopButtonsSwitchTrackers()
         {
-            Host.Reset();
-            ScannerHarness.ResetStatics();
-            var cam = new GameObject("CameraDevice").AddComponent<CameraDeviceBehaviour>();
-            var slam = new GameObject("SlamActive").AddComponent<SlamActive>();
-            slam.slamScene = new GameObject("slamScene");
-            slam.slamTracker = new GameObject("slamTracker");
-            slam.qrScanner = new GameObject("BarCodeScanner").AddComponent<QRCodeScannerBehaviour>();
-            slam.imgTracker = new GameObject("ImageTracker").AddComponent<ImageTrackerBehaviour>();
+            var cam = ScannerHarness.Start().cameraDevice;
+            var slam = Object.FindObjectOfType<SlamActive>();
             Host.Frame(0.05f);
             Host.ClickGUI(new Vector2(Screen.width / 2, Screen.height - 45));
             Host.Frame(0.05f);
