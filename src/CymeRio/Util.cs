@@ -449,20 +449,12 @@ namespace CymeRio {
         }
 
         public static void startRecScreen(CallBackDone cb) {
-            if (!canRecScreen()) {
-                cb(2);
-                return;
-            }
             ARBuilder.Instance.RecorderBehaviour.StartRecord();
             mainar.imageprocess.startrec();
             cb(1);
         }
 
         public static void stopRecScreen(CallBackDone cb) {
-            if (!canRecScreen()) {
-                cb(2);
-                return;
-            }
             mainar.imageprocess.stoprec();
             ARBuilder.Instance.RecorderBehaviour.StopRecord();
             cb(1);

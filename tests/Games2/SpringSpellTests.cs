@@ -33,7 +33,7 @@ namespace Tests.Games2
             draw.red = g.red;
             draw.linePrefab = S.Prefab("line").AddComponent<LineRenderer>();
             var api = go.AddComponent<WebApiCon>();
-            if (server != null) api.baseURL = server.RecognitionUrl;
+            api.baseURL = server.RecognitionUrl;
             var save = go.AddComponent<SaveToPng>();
             save.api = api;
             save.ca = S.Go("capture").AddComponent<Camera>();
@@ -112,7 +112,8 @@ namespace Tests.Games2
         [Fact]
         public void StrokesStartOnlyOnTheBoardGrowPerHeldFrameAndUndo()
         {
-            var g = Scene(null);
+            using var server = Server();
+            var g = Scene(server);
             var draw = g.GetComponent<DrawLine>();
             g.m.mainTexture = g.write;
             Stroke(new Vector3(0, 7, 10));

@@ -61,12 +61,6 @@ namespace Tests.Games2
             Assert.True(d.heart.activeSelf);
             Assert.Equal(0, d.index);
             Assert.False(d.GetComponent<Animator>().enabled);
-        }
-
-        [Fact]
-        public void GrowthPointsMapToStagesSliderAndModels()
-        {
-            var d = Scene(out _);
             (float g, AnimalBase.GrowthStage st, float slider, int model)[] cases = {
                 (0, AnimalBase.GrowthStage.孵化期, 0, -1), (500, AnimalBase.GrowthStage.初生期, 0.125f, -1),
                 (20000, AnimalBase.GrowthStage.青年期, 0.9167f, 2), (30000, AnimalBase.GrowthStage.成熟期, 1, 3) };

@@ -80,7 +80,7 @@ namespace Lean
                     Touch t = Input.GetTouch(i);
                     var f = Track(t.fingerId, t.position);
                     seen.Add(f);
-                    if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) up.Add(f);
+                    if (t.phase == TouchPhase.Ended) up.Add(f);
                 }
             }
             else if (Input.GetMouseButton(0) || (Input.GetMouseButtonUp(0) && Find(0) != null))

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
     public class Application
     {

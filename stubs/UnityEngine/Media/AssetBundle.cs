@@ -32,8 +32,6 @@ namespace UnityEngine
             return r;
         }
 
-        public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? Parse(File.ReadAllBytes(path), path) : null; }
-
         // An asset listed in the bundle (matched by file name without extension, any case) is a blank GameObject.
         public Object LoadAsset(string name)
         {

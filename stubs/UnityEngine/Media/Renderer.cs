@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: renderers, MeshFilter, TextMesh and ParticleSystem as state holders (nothing is drawn).
+// Stand-in of the Unity engine: renderers, TextMesh and ParticleSystem as state holders (nothing is drawn).
 using System;
 
 namespace UnityEngine
@@ -64,7 +64,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class MeshFilter : Component { }
 
     public class SpriteRenderer : Renderer
     {

@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Collider, BoxCollider, SphereCollider, CapsuleCollider, MeshCollider (shapes in local space).
+// Stand-in of the Unity engine: Collider, BoxCollider, SphereCollider (shapes in local space).
 using System;
 
 namespace UnityEngine
@@ -79,15 +79,4 @@ namespace UnityEngine
         internal override bool IsSphere => true;
         internal override void Shape(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (2 * radius); }
     }
-
-    // the capsule counts as its bounding box
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f, height = 2f;
-        internal override void Shape(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius); }
-    }
-
-    // the mesh counts as the unit box
-    public class MeshCollider : Collider { }
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
             armedLabel = clickLabel = null;
             drawn.Clear(); lastDrawn = new string[0];
             GUI.skin = null;
-            EventSystems.EventSystem.s_PointerOverUI = false;
             EventSystems.EventSystem.current = null;
         }
 
@@ -55,8 +54,6 @@ namespace UnityEngine
         public static void ReleaseGUI() { IMGUI.heldPoint = null; }
         /// <summary>The texts that labels, text areas and buttons drew in the last completed frame, in drawing order.</summary>
         public static IReadOnlyList<string> GUIText => IMGUI.lastDrawn;
-        /// <summary>Whether EventSystem.IsPointerOverGameObject reports the pointer over the UI (default false).</summary>
-        public static void SetPointerOverUI(bool over) { EventSystems.EventSystem.s_PointerOverUI = over; }
     }
 
     public class GUI

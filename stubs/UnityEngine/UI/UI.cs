@@ -22,14 +22,13 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour { }
 
-    // no UI layout here: the host says whether the pointer is over the UI (Host.SetPointerOverUI)
+    // no UI layout here: the pointer is never over the UI
     public class EventSystem : UIBehaviour
     {
-        internal static bool s_PointerOverUI;
         public static EventSystem current { get; set; }
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
-        public bool IsPointerOverGameObject(int pointerId) { return s_PointerOverUI; }
+        public bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 }
 
