@@ -2,6 +2,7 @@ using BasketBall;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using G = Tests.S;
 
 namespace Tests.Games1
 {

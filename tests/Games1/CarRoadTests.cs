@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using G = Tests.S;
 
 namespace Tests.Games1
 {

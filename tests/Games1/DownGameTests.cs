@@ -2,6 +2,7 @@ using DownGame;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using G = Tests.S;
 
 namespace Tests.Games1
 {
@@ -42,13 +43,13 @@ namespace Tests.Games1
             Host.Run(1f, 0.05f);
             Assert.False(dn.down.activeSelf || dn.up.activeSelf);
             Assert.NotEmpty(Object.FindObjectsOfType<Trandown>());
-            Host.SetMousePosition(G.Scr(box.transform.position)); Host.SetMouseButton(0, true); Host.Frame(0.05f);
-            Host.SetMousePosition(G.Scr(new Vector3(2, -3, 3))); Host.Frame(0.05f);
+            Host.SetMousePosition(G.Screen(box.transform.position)); Host.SetMouseButton(0, true); Host.Frame(0.05f);
+            Host.SetMousePosition(G.Screen(new Vector3(2, -3, 3))); Host.Frame(0.05f);
             Assert.InRange(box.transform.position.x, 1.95f, 2.05f);
             Assert.Equal(-3f, box.transform.position.y);
-            Host.SetMousePosition(G.Scr(new Vector3(0, -3, 3))); Host.Frame(0.05f);
+            Host.SetMousePosition(G.Screen(new Vector3(0, -3, 3))); Host.Frame(0.05f);
             Host.SetMouseButton(0, false); Host.Frame(0.05f);
-            Host.SetMousePosition(G.Scr(new Vector3(3, -3, 3))); Host.Frame(0.05f);
+            Host.SetMousePosition(G.Screen(new Vector3(3, -3, 3))); Host.Frame(0.05f);
             Assert.Equal(0f, box.transform.position.x, 3);
             Host.Run(4f, 0.05f);
             Assert.True(dn.Score > 0);

@@ -1,6 +1,7 @@
 using Egg;
 using UnityEngine;
 using Xunit;
+using G = Tests.S;
 
 namespace Tests.Games1
 {

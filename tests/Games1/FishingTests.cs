@@ -2,6 +2,7 @@ using Fishing;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using G = Tests.S;
 
 namespace Tests.Games1
 {

@@ -1,6 +1,7 @@
 using Jump;
 using UnityEngine;
 using Xunit;
+using G = Tests.S;
 
 namespace Tests.Games1
 {

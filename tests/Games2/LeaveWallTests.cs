@@ -17,7 +17,7 @@ namespace Tests.Games2
         {
             Host.Reset(); S.Data();
             S.Cam(Vector3.zero);
-            S.Box("wall", new Vector3(0, 0, 30), new Vector3(100, 100, 1), 12);
+            S.Box("wall", new Vector3(0, 0, 30), new Vector3(100, 100, 1), layer: 12);
             var text = S.Prefab("Text");
             S.Go("mesh", parent: text).AddComponent<TextMesh>();
             var dot = S.Prefab("dot");

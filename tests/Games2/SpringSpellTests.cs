@@ -17,7 +17,7 @@ namespace Tests.Games2
         {
             Host.Reset(); S.Data();
             S.Cam(Vector3.zero);
-            S.Box("board", Board, new Vector3(10, 10, 0.1f), 12);
+            S.Box("board", Board, new Vector3(10, 10, 0.1f), layer: 12);
             S.Box("frame", new Vector3(0, 7, 10), new Vector3(10, 4, 0.1f));
             var go = new GameObject("spell");
             var g = go.AddComponent<SpringGame>();

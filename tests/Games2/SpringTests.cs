@@ -21,11 +21,11 @@ namespace Tests.Games2
             sp.AddComponent<Animator>();
             var game = sp.AddComponent<Spring.Spring>();
             game.v = S.Go("video").AddComponent<VideoPlayer>();
-            game.Cube = Enumerable.Range(0, 4).Select(i => S.Box("p" + i, Start(i), Vector3.one, 10)).ToList();
+            game.Cube = Enumerable.Range(0, 4).Select(i => S.Box("p" + i, Start(i), Vector3.one, layer: 10)).ToList();
             foreach (var c in game.Cube) c.AddComponent<MeshExploder>();
             game.list = Enumerable.Range(0, 4).Select(i =>
             {
-                var s = S.Box("s" + i, Slot(i), Vector3.one, 11).AddComponent<SpringCube>();
+                var s = S.Box("s" + i, Slot(i), Vector3.one, layer: 11).AddComponent<SpringCube>();
                 s.target = game.Cube[i];
                 return s;
             }).ToList();

@@ -23,7 +23,7 @@ namespace Tests.Games2
                 e.text = S.Go("count", parent: b).AddComponent<TextMesh>();
                 return b;
             }).ToArray();
-            var ball = S.Go("TanqiuPlayer", at, 9);
+            var ball = S.Go("TanqiuPlayer", at, layer: 9);
             ball.AddComponent<Rigidbody>();
             ball.AddComponent<SphereCollider>();
             var play = ball.AddComponent<BallPlay>();
@@ -81,7 +81,7 @@ namespace Tests.Games2
         {
             var at = new Vector3(30, 0, 0);
             var play = Scene(at);
-            for (int i = 1; i <= 4; i++) S.Box("wall", at - new Vector3(0, 2 * i, 0), new Vector3(4, 1, 4), 8);
+            for (int i = 1; i <= 4; i++) S.Box("wall", at - new Vector3(0, 2 * i, 0), new Vector3(4, 1, 4), layer: 8);
             for (int round = 1; round <= 6; round++)
             {
                 Assert.False(GameManger.gameOverAlready);

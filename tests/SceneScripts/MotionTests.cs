@@ -33,8 +33,8 @@ namespace Tests.SceneScripts
             S.Near(Vector3.Lerp(new Vector3(-1, 4, -2), new Vector3(1, 0, 0), 0.1f), a.transform.position);
             S.Near(Vector3.Lerp(new Vector3(2, 4, 0), new Vector3(1, 2, 0), 0.1f), w.transform.position);
             Host.Run(3.5f, 0.05f);
-            S.Near(new Vector3(1, 0, 0), a.transform.position);
-            S.Near(new Vector3(1, 2, 0), w.transform.position);
+            S.Near(new Vector3(1, 0, 0), a.transform.position, 0.01f);
+            S.Near(new Vector3(1, 2, 0), w.transform.position, 0.01f);
             a.transform.position = new Vector3(5, 5, 5);
             Host.Run(0.5f, 0.05f);
             S.Near(new Vector3(5, 5, 5), a.transform.position);
