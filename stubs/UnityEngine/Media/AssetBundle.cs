@@ -32,8 +32,6 @@ namespace UnityEngine
             return r;
         }
 
-        public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? Parse(File.ReadAllBytes(path), path) : null; }
-
         internal static readonly Dictionary<string, Func<GameObject>> builders = new Dictionary<string, Func<GameObject>>();
         internal static string Key(string name) { return Path.GetFileNameWithoutExtension(name ?? "").ToLowerInvariant(); }
 
