@@ -289,11 +289,15 @@ namespace CymeRio
                     }
 
                     isLoadingResItem = false;
-                    isLoaded = true;
+                    isLoaded = go != null;
                     setPercentText(1f, string.Empty);
                     setPercentActive(false);
 
 
+                }
+                else if (state == DownloadImage.STATE.FAIL)
+                {
+                    isLoadingResItem = false;
                 }
                 
             } , false);

@@ -191,6 +191,10 @@ namespace CymeRio
 
 
                     }
+                   else if (state == DownloadImage.STATE.FAIL)
+                   {
+                       isLoadingResItem = false;
+                   }
 
                    
                 }, false);

@@ -57,9 +57,9 @@ namespace CymeRio {
         /// </summary>
         public Hash128 getHashVersion {
             get {
-                // Joins data and version before parsing, so changing either one changes the hash;
-                // for example, data "ab" with version 3 parses the string "ab3".
-                return Hash128.Parse(data + version);
+                // Joins data and version before hashing, so changing either one changes the hash;
+                // for example, data "ab" with version 3 hashes the string "ab3".
+                return Hash128.Compute(data + version);
             }
         }
     }

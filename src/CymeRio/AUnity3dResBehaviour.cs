@@ -5,7 +5,7 @@
  * autoplay item) or shows its icon. _doAction downloads the scene bundle through the file cache
  * unless its path is already in Util.sceneAssetBundle, then enters the scene. Progress shows
  * either on the shared progress panel or on this icon's percent label, and isLoadingResItem stays
- * set until entering the scene finishes.
+ * set until the download fails or entering the scene finishes.
  */
 using System;
 namespace CymeRio
@@ -187,6 +187,8 @@ namespace CymeRio
 									}
 								}
 							});
+					} else if (state == 2) {
+						isLoadingResItem = false;
 					}
 				}, useCommonProgress);
 			} else {

@@ -20,6 +20,7 @@ namespace CymeRio{
 
 		private AREntry entry;
 		protected void OnDestroy() {
+			ARBuilder.Instance.ARCameraBehaviours [0].TextMessage -= OnTextMessage;
 		}
 		
 		void Start ()
@@ -65,15 +66,16 @@ namespace CymeRio{
 					var sid = hm.get("s");
 					var userread = hm.get("f");
 					svr = hm.get("showSvrBase");
-					if(svr==null){
+					if(svr==null || svr != Config.showSvrBase){
 						svr = string.Empty;
 					}
+					hm.put("showSvrBase",svr);
 
 					hm.put("uid",uid);
                     
 					if(!string.IsNullOrEmpty(uid)){
 						Config.handleReadUid(uid);
-						var tset= "800".Equals(uid.Substring(6,3));
+						var tset= uid.Length >= 9 && "800".Equals(uid.Substring(6,3));
 
 						if(tset){
 							if(Util.uidMap.Contains(uid)

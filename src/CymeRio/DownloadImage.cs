@@ -6,6 +6,7 @@ namespace CymeRio
         public static class STATE
         {
             public const int SUCCESS = 1;
+            public const int FAIL = 2;
             public const int LOADING = 5;
         }
     }

@@ -29,7 +29,7 @@ namespace Tests.Scanner
         public void OtherUidLoadsItsARDataOnceOnly()
         {
             Start(user: "", until: () => Util.uidMap.size() == 6);
-            Qr("{base}/show/app/scan/qr?u=1612130000000000700");
+            Qr("{base}/show/app/scan/qr?u=1612130000000000700&showSvrBase=http://127.0.0.1:9");
             Assert.True(Until(() => Target("1612138000000000107") != null));
             Assert.True(Util.loadedMap.Contains("1612130000000000700"));
             Run(3);

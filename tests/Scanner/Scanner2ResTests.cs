@@ -195,6 +195,11 @@ namespace Tests.Scanner
             Press("fastview_P");
             var a1 = Res<AAudioResBehaviour>(U + "01");
             Found(U + "01", "m01");
+            string good = a1.items[0].data;
+            a1.items[0].data = B + "/files/audio/none.wav";
+            TapIcon(a1);
+            Assert.True(Until(() => !a1.isLoadingResItem));
+            a1.items[0].data = good;
             TapIcon(a1);
             Assert.True(Until(() => a1.isLoaded && a1.music.isPlaying));
             Lost();

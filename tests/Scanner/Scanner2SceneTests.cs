@@ -52,6 +52,10 @@ namespace Tests.Scanner
             var slam = R("assetbundle", cube.data, "", "{\"isSlam\":true}", name: "SampleCube");
             var b = Own("m08", new A { assetbundle = L(slam) });
             var p = MainARScene.Parts;
+            var gone = Res<AAssetBundleResBehaviour>(Found(Own("m09", new A { assetbundle = L(R("assetbundle", "{base}/files/bundles/none.bundle")) }).rimage.uid, "m09"));
+            TapIcon(gone);
+            Assert.True(Until(() => !gone.isLoadingResItem));
+            Lost();
             Found("77m07", "m07");
             var ab = LoadBundle(a);
             var go = ab.transform.Find("SampleCube");
@@ -122,6 +126,10 @@ namespace Tests.Scanner
             TapIcon(m);
             Assert.True(Until(() => !m.isLoadingResItem));
             Assert.Equal("MainAR", Active);
+            Lost();
+            var gone = Res<AUnity3dResBehaviour>(Found(Own("m09", new A { unity3d = L(R("unity3d", "{base}/files/bundles/none.bundle", name: "None")) }).rimage.uid, "m09"));
+            TapIcon(gone);
+            Assert.True(Until(() => !gone.isLoadingResItem));
         }
 
         [Fact]

@@ -57,13 +57,10 @@ namespace UnityEngine
     public struct Hash128
     {
         ulong hi, lo;
-        // a string of up to 32 hex digits is read as the hash itself; any other string is hashed (MD5) into 128 bits
-        public static Hash128 Parse(string s)
+        // the string's UTF-8 bytes hashed (MD5) into 128 bits
+        public static Hash128 Compute(string s)
         {
-            s ??= "";
-            bool hex = s.Length <= 32 && s.Length > 0;
-            foreach (char c in s) hex &= Uri.IsHexDigit(c);
-            byte[] d = hex ? Convert.FromHexString(s.PadRight(32, '0')) : System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(s));
+            byte[] d = System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(s ?? ""));
             return new Hash128 { hi = BitConverter.ToUInt64(d, 0), lo = BitConverter.ToUInt64(d, 8) };
         }
         public override string ToString()
