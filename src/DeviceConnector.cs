@@ -34,7 +34,7 @@ public class DeviceConnector : MonoBehaviour
     {
         string json = utf8.GetString(utf8.GetBytes(JsonMapper.ToJson(msg)));
         Debug.Log("invoke native_sendData2Device with:" + json);
-        AndroidJavaObject jo = new AndroidJavaObject("com.elletor.cymerio.arshowlib.CymeRioUnityConnector");
+        using AndroidJavaObject jo = new AndroidJavaObject("com.elletor.cymerio.arshowlib.CymeRioUnityConnector");
         return jo.CallStatic<string>("sendData2Device", json);
 
 
@@ -132,7 +132,7 @@ public class DeviceConnector : MonoBehaviour
     private static void nativeCallBack2Device(string json)
     {
         Debug.Log("invoke nativeCallBack2Device with:" + json);
-        AndroidJavaObject jo = new AndroidJavaObject("com.elletor.cymerio.arshowlib.CymeRioUnityConnector");
+        using AndroidJavaObject jo = new AndroidJavaObject("com.elletor.cymerio.arshowlib.CymeRioUnityConnector");
         jo.CallStatic("callBack2Device", json);
     }
 }

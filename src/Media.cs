@@ -425,6 +425,7 @@ public class Media : MonoBehaviour {
             if (cb != null)
                 cb(index, 2, filePath, www, useCached, 1, oriurl);
         }
+        www.Dispose();
     }
 
 }

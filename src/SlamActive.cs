@@ -43,7 +43,7 @@ public class SlamActive : MonoBehaviour {
 		obj = GameObject.CreatePrimitive (PrimitiveType.Cube);
 		obj.transform.parent = slamScene.transform;
 		obj.transform.localPosition = new Vector3 (0, -1, 0);
-		obj.transform.localRotation = new Quaternion (0, 0, 0, 0);
+		obj.transform.localRotation = Quaternion.identity;
 	}
 
 	void delSceneOject() {

@@ -485,7 +485,7 @@ public class UIButtonMgr : MonoBehaviour
     }
     public void youAction()
     {
-        fireZuoClick();
+        fireYouClick();
     }
 
     public void picAction()
@@ -550,6 +550,8 @@ public class UIButtonMgr : MonoBehaviour
         hint_L.transform.parent.gameObject.SetActive(true);
         Util.delaySeconds(sec, () =>
         {
+            if (hint_P.text != txt)
+                return;
             hint_P.text = string.Empty;
             hint_L.text = string.Empty;
             hint_P.transform.parent.gameObject.SetActive(false);
@@ -948,8 +950,9 @@ public class UIButtonMgr : MonoBehaviour
 
         WWW req = Util.getWWW(filepath);
         yield return req;
-        Debug.Log(" w.texture.format " + req.texture.format);
-        render.material.mainTexture = req.texture;
+        Texture2D tex = req.texture;
+        Debug.Log(" w.texture.format " + tex.format);
+        render.material.mainTexture = tex;
         Util.textureMgr.addTexture(url, version, render.material.mainTexture   );
         
         

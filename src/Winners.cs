@@ -94,6 +94,7 @@ public class Winners : MonoBehaviour {
         if (_instance != this)
         {
             Destroy(_instance);
+            _instance = this;
         }
         if (_instance == null)
         {
@@ -196,7 +197,7 @@ public class Winners : MonoBehaviour {
                         }
                     }
                     // Late phase: it empties C2third first, then C2second, then Cfirst.
-                    if (Cindex > 25000 && Bindex < 50000)
+                    if (Cindex > 25000 && Cindex < 50000)
                     {
                         if (C2third > 0)
                         {
@@ -505,12 +506,13 @@ public class Winners : MonoBehaviour {
     public void SetWin()
     {
 
-        Minute = System.DateTime.Now.Minute;
-        Sec = System.DateTime.Now.Second;
-        year = System.DateTime.Now.Year;
-        mouth = System.DateTime.Now.Month;
-        day = System.DateTime.Now.Day;
-        hour = System.DateTime.Now.Hour;
+        System.DateTime now = System.DateTime.Now;
+        Minute = now.Minute;
+        Sec = now.Second;
+        year = now.Year;
+        mouth = now.Month;
+        day = now.Day;
+        hour = now.Hour;
         if (A == true)
         {
             // Sec == 0 is true on every frame within that second, so the reset repeats each frame

@@ -35,6 +35,11 @@ namespace Tests.Scanner
             Assert.Equal(CameraDeviceBaseBehaviour.DeviceType.Front, p.cameraDevice.CameraDeviceType);
             Press("camerareverse_P");
             Assert.Equal(CameraDeviceBaseBehaviour.DeviceType.Back, p.cameraDevice.CameraDeviceType);
+            int you = 0;
+            UIButtonMgr.addEventOnceOnYouClick(() => you++);
+            ui.setZuoYouActive(true);
+            Press("you_P");
+            Assert.Equal(1, you);
             Assert.True(p.cameraDevice.IsCapturing);
             Press("pic_P");
             Assert.True(ui.picaudio.isPlaying);

@@ -107,6 +107,8 @@ namespace Tests.Scanner
             w.Dindex = 10;
             w.GetWin();
             Assert.Equal(score, w.Score);
+            var next = new GameObject("Winners").AddComponent<Winners>();
+            Assert.Same(next, Winners.Instance);
         }
     }
 }

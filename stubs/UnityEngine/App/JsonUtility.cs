@@ -85,7 +85,7 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         readonly Type m_Type;
 
@@ -96,6 +96,7 @@ namespace UnityEngine
         }
 
         public void CallStatic(string methodName, params object[] args) { Invoke(methodName, args); }
+        public void Dispose() { }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return (ReturnType)Invoke(methodName, args); }
 
         object Invoke(string methodName, object[] args)
