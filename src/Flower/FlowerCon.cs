@@ -135,6 +135,7 @@ namespace Flower
                             if (s == 1)
                             {
                                 worm = false;
+                                wormprefab.SetActive(false);
                             }
                         }
                         if (worm)
@@ -174,10 +175,12 @@ namespace Flower
                             if (s == 1)
                             {
                                 worm = false;
+                                wormprefab.SetActive(false);
                             }
                             if (c == 0)
                             {
                                 butterfly = false;
+                                butterflyprefab.SetActive(false);
                             }
                             if (c == 1)
                             {
@@ -213,6 +216,8 @@ namespace Flower
                             {
                                 butterfly = false;
                                 bee = false;
+                                butterflyprefab.SetActive(false);
+                                beeprefab.SetActive(false);
                             }
                             if (s == 1)
                             {

@@ -31,6 +31,7 @@ namespace Spring
         bool star;
         bool go = true;
         bool win;
+        bool reset;
         // Use this for initialization
         void Start()
         {
@@ -91,6 +92,7 @@ namespace Spring
             {
                 Destroy(Cube[i].GetComponent<ClickOrTapToExplode>());
             }
+            reset = false;
         }
         void Win()
         {
@@ -159,7 +161,7 @@ namespace Spring
             }
             // A win needs the first four SpringCube entries all at 0, so list must hold at least
             // four.
-            if (list[0].x == 0 && list[1].x == 0 && list[2].x == 0 && list[3].x == 0)
+            if (!win && list[0].x == 0 && list[1].x == 0 && list[2].x == 0 && list[3].x == 0)
             {
                 go = false;
                 win = true;
@@ -169,8 +171,9 @@ namespace Spring
             else
             {
                 // With all pieces placed but at least one wrong, the reset runs.
-                if (go && !win)
+                if (go && !win && !reset)
                 {
+                    reset = true;
                     StartCoroutine(ResetCube());
                 }
             }

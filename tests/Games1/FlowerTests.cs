@@ -95,5 +95,15 @@ namespace Tests.Games1
             Host.Run(10.1f, 0.1f);
             Assert.True(fc.beeprefab.activeSelf || fc.butterflyprefab.activeSelf);
         }
+
+        [Fact]
+        public void AWormTheRollSendsAwayIsHidden()
+        {
+            Garden(SeedWorm);
+            Press(soil); Press(plant); Press(feed, 6); Host.Frame(0.1f); Host.Frame(0.1f); Host.Frame(0.1f);
+            Assert.True(fc.worm && fc.wormprefab.activeSelf);
+            for (int i = 0; i < 300 && fc.worm; i++) Host.Frame(0.1f);
+            Assert.False(fc.worm || fc.wormprefab.activeSelf);
+        }
     }
 }

@@ -71,5 +71,18 @@ namespace Tests.Games2
             }
             Assert.False(game.GetComponent<Animator>().GetBool("win"));
         }
+
+        [Fact]
+        public void APieceMovedAfterTheResetStaysWhereItWasPut()
+        {
+            var game = Scene();
+            Host.Run(4.4f, 0.1f);
+            Move(1, 0); Move(0, 1); Move(2, 2); Move(3, 3);
+            Host.Run(1.3f, 0.1f);
+            S.Near(Start(0), game.Cube[0].transform.position);
+            Move(0, 0);
+            Host.Run(1.5f, 0.1f);
+            S.Near(Slot(0), game.Cube[0].transform.position);
+        }
     }
 }
