@@ -111,6 +111,7 @@ namespace SpringSpell
             }
             responseStr.Close();
             JsonData de = JsonMapper.ToObject(content);
+            BackWord = string.Empty;
             // A non-success description is stored as the result, so WaitforBack shows it in place
             // of a recognized character.
             if (de["desc"].ToString() != "success")
@@ -118,12 +119,12 @@ namespace SpringSpell
                 BackWord = de["desc"].ToString();
             }
 
-            if (de["data"].Keys.Contains("block"))
+            if (de["data"] != null && de["data"].IsObject && de["data"].Keys.Contains("block"))
             {
                 string de3 = de["data"]["block"].ToJson();
                 // The block JSON is cut at each '['. The text after the third bracket, up to the
                 // next ']', is parsed as one object and its content field becomes BackWord. With
-                // three or fewer pieces, BackWord is left as it was.
+                // three or fewer pieces, BackWord keeps the description or stays empty.
                 string[] temp = de3.Split(new char[] { '[' });
                 if (temp.Length > 3)
                 {

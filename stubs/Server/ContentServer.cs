@@ -31,7 +31,7 @@ namespace StandInServer
 
         public string BaseUrl { get; private set; }
         public string StateDir { get; }
-        /// <summary>Text the recognition route answers with; from settings.json recognition.text.</summary>
+        /// <summary>Text the recognition route answers with; from settings.json recognition.text. Empty: nothing recognized (an empty block).</summary>
         public string RecognitionText { get; set; }
         public string RecognitionUrl => BaseUrl + RecognitionPath;
         string RecognitionPath => (string)settings["recognition"]["path"];
@@ -206,11 +206,13 @@ namespace StandInServer
             try { img = Convert.FromBase64String(HttpUtility.ParseQueryString(body)["image"] ?? ""); } catch (FormatException) { }
             bool ok = img != null && img.Length > 8 && (img.Take(4).SequenceEqual(new byte[] { 0x89, 0x50, 0x4E, 0x47 }) || img.Take(3).SequenceEqual(new byte[] { 0xFF, 0xD8, 0xFF }));
             if (!ok) return Ocr("2", "illegal image", null);
+            if (string.IsNullOrEmpty(RecognitionText)) return Ocr("0", "success", new JsonArray());
             var word = new JsonObject { ["word"] = new JsonArray(new JsonObject { ["content"] = RecognitionText }) };
             return Ocr("0", "success", new JsonArray(new JsonObject { ["type"] = "text", ["line"] = new JsonArray(word) }));
         }
 
+        // a refusal carries an empty data field
         static JsonNode Ocr(string code, string desc, JsonArray block) =>
-            new JsonObject { ["code"] = code, ["desc"] = desc, ["data"] = block == null ? new JsonObject() : new JsonObject { ["block"] = block } };
+            new JsonObject { ["code"] = code, ["desc"] = desc, ["data"] = block == null ? (JsonNode)"" : new JsonObject { ["block"] = block } };
     }
 }

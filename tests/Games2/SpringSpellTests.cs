@@ -132,6 +132,25 @@ namespace Tests.Games2
             Host.Frame();
             Assert.Empty(draw.linesDrawn);
             Assert.False(first);
+            Stroke(new Vector3(-1, 0, 10), new Vector3(0, 7, 10), new Vector3(1, 0, 10));
+            Assert.Equal(4, draw.linesDrawn[0].GetComponent<LineRenderer>().positionCount);
+        }
+
+        [Fact]
+        public void NothingRecognizedAfterAWordSaysSoAndJudgesNothing()
+        {
+            using var server = Server();
+            server.RecognitionText = "夏";
+            var g = Scene(server);
+            Stroke(new Vector3(-1, 0, 10), new Vector3(1, 0, 10));
+            g.GetComponent<SaveToPng>().Save();
+            Host.Run(0.5f, 0.1f);
+            server.RecognitionText = "";
+            Stroke(new Vector3(-1, 0, 10), new Vector3(1, 0, 10));
+            WebApiCon.instance.Open();
+            Host.Run(0.5f, 0.1f);
+            Assert.Equal("没有识别出来哦", g.Warntext.text);
+            Assert.Single(g.GetComponent<DrawLine>().linesDrawn);
         }
     }
 }
