@@ -1,6 +1,7 @@
 /*
  * When the shared ResetActive flag is set, clears it and restarts fishing: the game-over flag goes
- * off, Nets is refilled to fishnet, the score is zeroed and the game-over text is blanked.
+ * off, Nets is refilled to fishnet and shown on the net label, the score is zeroed and the
+ * game-over text is blanked.
  */
 using UnityEngine;
 namespace Fishing
@@ -24,6 +25,7 @@ namespace Fishing
         {
             GameManger.gameOverAlready = false;
             fish.Nets = fishnet;
+            fish.textNet.text = fish.Nets.ToString();
             score.score = 0;
             GameoverText.text = string.Empty;
         }

@@ -112,7 +112,7 @@ namespace LeaveWall
                     float scaZ = float.Parse(xe.GetAttribute("scaZ"));
 
                     go.transform.position = new Vector3(posX, posY, posZ);
-                    go.transform.eulerAngles = new Vector3(rotX, rotY, rotZ);
+                    go.transform.rotation = transform.rotation * Quaternion.Euler(rotX, rotY, rotZ);
                     go.transform.localScale = new Vector3(scaX, scaY, scaZ);
                     go.SetActive(true);
                     go.layer = 11;
@@ -132,7 +132,7 @@ namespace LeaveWall
                     float scaZ = float.Parse(xe.GetAttribute("scaZ"));
                     int tu = int.Parse(xe.GetAttribute("tu"));
                     go.transform.position = new Vector3(posX, posY, posZ);
-                    go.transform.eulerAngles = new Vector3(rotX, rotY, rotZ);
+                    go.transform.rotation = transform.rotation * Quaternion.Euler(rotX, rotY, rotZ);
                     go.transform.localScale = new Vector3(scaX, scaY, scaZ);
                     go.GetComponentInChildren<ImageChoose>().index = tu;
                     go.GetComponentInChildren<ImageChoose>().choose = true;
@@ -154,7 +154,7 @@ namespace LeaveWall
                     float scaY = float.Parse(xe.GetAttribute("scaY"));
                     float scaZ = float.Parse(xe.GetAttribute("scaZ"));
                     go.transform.position = new Vector3(posX, posY, posZ);
-                    go.transform.eulerAngles = new Vector3(rotX, rotY, rotZ);
+                    go.transform.rotation = transform.rotation * Quaternion.Euler(rotX, rotY, rotZ);
                     go.transform.localScale = new Vector3(scaX, scaY, scaZ);
                     string text = xe.GetAttribute("text");
                     go.GetComponentInChildren<TextMesh>().text = text;

@@ -24,11 +24,12 @@ namespace Weath
         // Update is called once per frame
         void Update()
         {
-            year = System.DateTime.Now.Year;
-            mouth = System.DateTime.Now.Month;
-            day = System.DateTime.Now.Day;
-            hour = System.DateTime.Now.Hour;
-            Minute = System.DateTime.Now.Minute;
+            System.DateTime now = System.DateTime.Now;
+            year = now.Year;
+            mouth = now.Month;
+            day = now.Day;
+            hour = now.Hour;
+            Minute = now.Minute;
 
             Date.text = string.Format("{0:D4}/{1:D2}/{2:D2}", year, mouth, day);
             Clock.text = string.Format("{0:D2}:{1:D2}", hour, Minute);
