@@ -50,5 +50,9 @@ public class LongPress : MonoBehaviour
                 }
             }
         }
+        else
+        {
+            t = 0;
+        }
     }
 }

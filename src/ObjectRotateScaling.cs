@@ -51,12 +51,13 @@ public class ObjectRotateScaling : MonoBehaviour
     /// </summary>
     public void Rotation()
     {
-        if ((Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Moved) || Input.GetMouseButton (0))
+        if ((Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Moved) || (Input.touchCount == 0 && Input.GetMouseButton (0)))
         {
-            // On every frame the button or single finger is held, the model turns a fixed 0.5
-            // degrees about both camera axes, whatever the drag direction.
-            transform.RotateAround(center,Camera.main.transform.right,0.5f);//沿着相机x轴旋转
-            transform.RotateAround(center,-Camera.main.transform.up, 0.5f);//沿着相机y轴旋转
+            // The model turns about the camera axes with the drag of the single finger (0.1 degrees
+            // per pixel) or of the mouse (its axes); two fingers scale and move it instead.
+            Vector2 drag = Input.touchCount == 1 ? Input.GetTouch(0).deltaPosition * 0.1f : new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
+            transform.RotateAround(center,Camera.main.transform.right,drag.y);//沿着相机x轴旋转
+            transform.RotateAround(center,-Camera.main.transform.up, drag.x);//沿着相机y轴旋转
         }
     }
 

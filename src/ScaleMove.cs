@@ -39,7 +39,7 @@ public class ScaleMove : MonoBehaviour
         }
         else if(Input.touchCount ==1 ||Input.GetMouseButton(0))
         {
-            LeanTouch.MoveObject(this.transform, Input.GetTouch(0).deltaPosition);
+            LeanTouch.MoveObject(this.transform, LeanTouch.DragDelta);
         }
     }
 }

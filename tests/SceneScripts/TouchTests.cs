@@ -57,6 +57,7 @@ namespace Tests.SceneScripts
             GameObject a = Model("A", -1.5f), b = Model("B", 1.5f);
             Host.Frame();
             Assert.Equal(new[] { a, b }, mgr.OBJ);
+            for (int i = 0; i < 5; i++) { Host.Click(S.Screen(a)); Host.Frame(0.2f); Host.Frame(0.2f); }
             Vector2 p = S.Screen(b);
             Host.SetMousePosition(p); Host.SetMouseButton(0, true);
             Host.Run(0.5f, 0.1f);
@@ -165,6 +166,7 @@ namespace Tests.SceneScripts
             S.Reset();
             S.Cam(); var o = S.Go("Model", 0, 0, 5); o.AddComponent<MeshRenderer>();
             var ors = o.AddComponent<ObjectRotateScaling>();
+            Host.SetMouseButton(0, true); // as a device's touches hold it
             Host.SetTouches(S.T(0, 400, 900), S.T(1, 600, 900)); Host.Frame();
             Host.SetTouches(S.T(0, 400, 900), S.T(1, 700, 900)); Host.Frame();
             S.Near(new Vector3(1.2f, 1.2f, 1.2f), o.transform.localScale);
@@ -172,10 +174,15 @@ namespace Tests.SceneScripts
             S.Near(new Vector3(1.2f, 1.2f, 1.2f), o.transform.localScale);
             S.Near(new Vector3(0.5f, 1, 5), o.transform.position);
             S.Near(o.transform.position, ors.center);
-            Host.SetTouches(); Host.SetMouseButton(0, true); Host.Run(0.2f, 0.1f);
+            Host.SetTouches(); Host.Run(0.2f, 0.1f);
+            Assert.Equal(Quaternion.identity, o.transform.rotation);
+            Host.SetMousePosition(new Vector2(100, 50)); Host.Frame(0.1f);
             S.Near(new Vector3(0.5f, 1, 5), o.transform.position);
-            S.Angle(1, o.transform.eulerAngles.x, 0.05f);
-            S.Angle(-1, o.transform.eulerAngles.y, 0.05f);
+            S.Angle(5, o.transform.eulerAngles.x, 0.05f);
+            S.Angle(-10, o.transform.eulerAngles.y, 0.05f);
+            Host.SetMouseButton(0, false); Host.SetTouches(S.T(0, 500, 500)); Host.Frame(); Host.SetTouches(S.T(0, 400, 500)); Host.Frame();
+            S.Angle(5, o.transform.eulerAngles.x, 0.05f);
+            S.Angle(0, o.transform.eulerAngles.y, 0.05f);
         }
 
         [Fact]
@@ -234,6 +241,9 @@ namespace Tests.SceneScripts
             S.Angle(-10, rs.transform.eulerAngles.y);
             Assert.Equal(640, S.Screen(sm.gameObject).x, 1);
             Assert.Equal(Quaternion.identity, sm.transform.rotation);
+            Host.SetTouches(); Host.Frame(); Host.SetMouseButton(0, true); Host.Frame();
+            Host.SetMousePosition(new Vector2(100, 0)); Host.Frame();
+            Assert.Equal(740, S.Screen(sm.gameObject).x, 1);
         }
 
         [Fact]
