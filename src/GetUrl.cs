@@ -22,5 +22,6 @@ public class GetUrl : MonoBehaviour
         Openurl = false;
         WWW url = new WWW(Url);
         Application.OpenURL(url.url);
+        url.Dispose();
     }
 }

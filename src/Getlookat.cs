@@ -73,7 +73,7 @@ public class Getlookat : MonoBehaviour
                         v2.y = a * k;
                         if (v2.y > -1 * b && v2.y < b)
                         {
-                            v2.x = v2.y / k;
+                            v2.x = a;
                         }
                     }
                     if (leftright.y > 0)

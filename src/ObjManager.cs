@@ -19,6 +19,7 @@ public class ObjManager : MonoBehaviour
         if (instance != null)
         {
             Destroy(instance);
+            instance = null;
         }
         if (instance == null)
             instance = this;
@@ -41,7 +42,7 @@ public class ObjManager : MonoBehaviour
             }
             if (targetobj != null)
             {
-                ObjManager.instance.targetobj.GetComponentInChildren<ReRotateScaleMove>().Canrot = true;
+                targetobj.GetComponentInChildren<ReRotateScaleMove>().Canrot = true;
                 if (line == null)
                     return;
                 // Detaching line from any parent means the world position assigned next is not

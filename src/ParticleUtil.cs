@@ -81,9 +81,9 @@ public class ParticleUtil : MonoBehaviour
         clone.transform.localScale = scale;    
         if (duration == 0) duration = 5;
 
+        showedParticleMap.put(ruid, true);
         CymeRio.Util.delaySeconds(duration, () =>
         {
-            showedParticleMap.put(ruid, true);
             GameObject.DestroyObject(clone.gameObject);
         });
     }

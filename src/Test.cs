@@ -7,6 +7,7 @@ public class Test : MonoBehaviour
     public Quaternion rots;
     public Vector3 ea;
     public Vector3 from, to;
+    private Vector3 _currentVelocity;
     void Start()
     {
         getQ();
@@ -34,7 +35,6 @@ public class Test : MonoBehaviour
     void LateUpdate()
     {
         from = transform.localEulerAngles;
-        Vector3 _currentVelocity=Vector3.zero;
         transform.localEulerAngles= Vector3.SmoothDamp(from,to,ref _currentVelocity,smoothTime);
     }
 }

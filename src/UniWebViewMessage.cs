@@ -51,6 +51,9 @@ public struct UniWebViewMessage {
 			
 			string rest = string.Empty;
 			for (int i=1; i<comps.Length; i++) {
+				if (i > 1) {
+					rest += "://";
+				}
 				rest += comps[i];
 			}
 			

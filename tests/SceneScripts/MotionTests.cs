@@ -138,7 +138,7 @@ namespace Tests.SceneScripts
             UnityEngine.Random.InitState(3);
             var t = S.Go("T").AddComponent<global::Test>(); t.transform.localEulerAngles = new Vector3(30, 0, 0);
             Host.Run(0.45f, 0.05f);
-            Assert.InRange(t.transform.localEulerAngles.x, 15, 29);
+            Assert.InRange(t.transform.localEulerAngles.x, 5, 7);
             Host.Run(0.1f, 0.05f);
             Assert.True(t.to.x >= 0 && t.to.x < 100 && t.to.x == (int)t.to.x);
             float d = Mathf.Abs(t.transform.localEulerAngles.x - t.to.x);
