@@ -95,7 +95,7 @@ public class Winners : MonoBehaviour {
         if (_instance != this)
         {
             Destroy(_instance);
-            _instance = this;
+            _instance = null;
         }
         if (_instance == null)
         {
