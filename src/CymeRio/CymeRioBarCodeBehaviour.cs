@@ -20,7 +20,9 @@ namespace CymeRio{
 
 		private AREntry entry;
 		protected void OnDestroy() {
-			ARBuilder.Instance.ARCameraBehaviours [0].TextMessage -= OnTextMessage;
+			if (ARBuilder.Instance.ARCameraBehaviours.Length > 0) {
+				ARBuilder.Instance.ARCameraBehaviours [0].TextMessage -= OnTextMessage;
+			}
 		}
 		
 		void Start ()

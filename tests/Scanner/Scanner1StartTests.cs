@@ -93,9 +93,13 @@ namespace Tests.Scanner
         [Fact]
         public void A19_HostLaunchSceneIsEnteredInsteadOfScanner()
         {
+            var err = new System.IO.StringWriter(); var stderr = System.Console.Error; System.Console.SetError(err);
             Start(launch: lp => { ChangeScene.isMultiScene = true; CymeRioUnityConnector.LaunchScene = "SampleScene"; });
             Assert.True(Until(() => Config.local_ARData.size() >= 3));
             Run(1f);
+            System.Console.SetError(stderr);
+            // MainAR's objects go in any order: the QR scanner may outlive the AR camera
+            Assert.DoesNotContain("OnDestroy", err.ToString());
             Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
             Assert.True(Util.isOtherScene);
             Assert.Null(Object.FindObjectOfType<MainAR>());
