@@ -180,13 +180,13 @@ namespace CymeRio
 				task.put(item.data,item.data);
 
 				Util.getFileByCache (null, 0, item.data, item.version, item.expireHours, delegate(int index, int state, string filepath, WWW www,bool useCached,float percent,string oriurl) {
-					if (state == 5) {
+					if (state == DownloadImage.STATE.LOADING) {
 						return;
 					}
 					Interlocked.Decrement (ref taskCount);
 					task.remove(oriurl);
 
-					if (state == 1) {
+					if (state == DownloadImage.STATE.SUCCESS) {
 						musicurl = filepath; 
 	
 					}
@@ -205,7 +205,7 @@ namespace CymeRio
 				}else{
 					imagesurl[i] = item.data;
 					Util.getFileByCache(null, i,item.data,item.version,item.expireHours, delegate(int index, int state, string filepath, WWW www,bool useCached,float percent,string oriurl) {
-						if (state == 5) {
+						if (state == DownloadImage.STATE.LOADING) {
 							return;
 						}
 					}, false);
@@ -350,7 +350,7 @@ namespace CymeRio
 				setPercentActive(true);
 			});
 			Util.getFileByCache(null,0,img.data,img.version,img.expireHours, delegate(int index, int state, string filepath, WWW www, bool useCached, float percent,string oriurl) {
-				if (state == 5) {
+				if (state == DownloadImage.STATE.LOADING) {
 					setPercentText(percent,string.Empty);
 					if(percent >= 1.0f){
 						setPercentText(percent,string.Empty);
@@ -359,7 +359,7 @@ namespace CymeRio
 					return;
 				}
 
-				if (state == 1) {
+				if (state == DownloadImage.STATE.SUCCESS) {
 					StartCoroutine (wwwload (img.name, filepath,img.data,img.version));
 				}
 				isLoadingResItem = false;

@@ -137,13 +137,13 @@ namespace CymeRio
 				Util.getFileByCache(null, 0, res.data, res.version, res.expireHours, (int index, int state, string filepath, WWW www, bool useCached, float percent, string oriurl) => {
 					// State 5 is download progress; the label closes once percent reaches 1 or is
 					// reported as 0.
-					if (state == 5) {
+					if (state == DownloadImage.STATE.LOADING) {
 						setPercentText (percent, "缓存");
 						if (percent >= 1 || percent == 0) {
 							setPercentText (percent);
 							setPercentActive (false);
 						}
-					} else if (state == 1) {
+					} else if (state == DownloadImage.STATE.SUCCESS) {
 						// State 1 is a finished download: the path is recorded for later runs,
 						// then the scene is entered.
 						if (!Util.sceneAssetBundle.ContainsKey (res.name)) {
@@ -187,7 +187,7 @@ namespace CymeRio
 									}
 								}
 							});
-					} else if (state == 2) {
+					} else if (state == DownloadImage.STATE.FAIL) {
 						isLoadingResItem = false;
 					}
 				}, useCommonProgress);

@@ -514,7 +514,7 @@ namespace CymeRio
                     {
                         // Only state 1 switches the player. Any other state leaves the stream
                         // playing and isLoadingVideo still set.
-                        if (state == 1)
+                        if (state == DownloadImage.STATE.SUCCESS)
                         {
                             // The position is taken before stopAndClose. After openVideo, it is
                             // reapplied only if it lies strictly between 0 and the new duration.
@@ -602,7 +602,7 @@ namespace CymeRio
                         Util.getFileByCache(null, 0, vurl, version, expireHours, (index, state, filepath, www, useCached, percent,
                             oriurl) =>
                         {
-                            if (state == 1)
+                            if (state == DownloadImage.STATE.SUCCESS)
                             {
                                 Util.logText("Cache done: " + filepath);
                             }

@@ -209,7 +209,7 @@ namespace CymeRio
                                 // The mask file is fetched, possibly from the cache, and is loaded
                                 // only when the fetch reports state 1.
                                 Util.getFileByCache(null, 1, respMask, 0, 0, delegate(int index, int state1, string filepath, WWW www, bool useCached, float percent, string oriurl) {
-                                    if(state1 == 1){
+                                    if(state1 == DownloadImage.STATE.SUCCESS){
                                         Util.loadMaskFromFile(filepath);
                                     }
                                 },false);

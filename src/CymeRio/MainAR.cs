@@ -510,11 +510,11 @@ namespace CymeRio
 
             Util.getFileByCache(null, 0, r.url, r.version, r.expireHours, (index, state, rfilepath, www, useCached, percent,oriurl) =>
             {
-                if (state == 5)
+                if (state == DownloadImage.STATE.LOADING)
                 {//已经超时了，无需理会
                     return;
                 }
-                if (state == 1)
+                if (state == DownloadImage.STATE.SUCCESS)
                 {
                     //防止加载中，重复添加
                     if (Util.uidMap.Contains(r.uid))
