@@ -451,13 +451,13 @@ namespace CymeRio {
         public static void startRecScreen(CallBackDone cb) {
             ARBuilder.Instance.RecorderBehaviour.StartRecord();
             mainar.imageprocess.startrec();
-            cb(1);
+            cb(DONE_COMPLETE);
         }
 
         public static void stopRecScreen(CallBackDone cb) {
             mainar.imageprocess.stoprec();
             ARBuilder.Instance.RecorderBehaviour.StopRecord();
-            cb(1);
+            cb(DONE_COMPLETE);
         }
 
         public static void OnRecorderUpdate(RecorderBaseBehaviour recorder, RecorderBaseBehaviour.Status status, string msg) {
