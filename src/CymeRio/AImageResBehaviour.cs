@@ -371,7 +371,7 @@ namespace CymeRio
 		 
 		IEnumerator wwwload(string name,string filepath,string url,int version)
 		{
-			var render = gameObject.GetComponent<MeshRenderer>() as MeshRenderer;
+			var render = gameObject.GetComponent<MeshRenderer>();
 			if(render.materials.Length == 0)
 			{
 				var shader = Shader.Find("Unlit/Transparent");

@@ -43,7 +43,7 @@ namespace CymeRio
         /// <summary>
         /// -5 has every bit set except bit 2, so tap raycasts test all layers but layer 2.
         /// </summary>
-        public LayerMask LayerMask = (LayerMask)(-5);
+        public LayerMask LayerMask = -5;
         private AUnity3dResBehaviour aunity3d;
         /// <summary>
         /// Set at the start of loadVideo2 and cleared only when a path actually begins playback.
@@ -104,7 +104,7 @@ namespace CymeRio
             if (!string.IsNullOrEmpty(res.param))
             {
                 JsonData jsonStr2Obj = Util.jsonStr2Obj(this.video[this.videoIndex].param);
-                JsonData jsonData = Util.PROP(jsonStr2Obj, "vr") as JsonData;
+                JsonData jsonData = Util.PROP(jsonStr2Obj, "vr");
                 return jsonData != null;
             }
 
@@ -122,7 +122,7 @@ namespace CymeRio
             if (!string.IsNullOrEmpty(res.param))
             {
                 JsonData jsonStr2Obj = Util.jsonStr2Obj(this.video[this.videoIndex].param);
-                JsonData jsonData = Util.PROP(jsonStr2Obj, "vr") as JsonData;
+                JsonData jsonData = Util.PROP(jsonStr2Obj, "vr");
                 if (jsonData != null)
                 {
                     string str = Util.PSTR(jsonData, "type");

@@ -246,7 +246,7 @@ namespace CymeRio
 			// The clone is parented under Util.mainar.center rather than under the tracker. Each
 			// IARes in it is paired with the IconSpriteBehaviour on its parent and subscribed to
 			// the clone's events.
-			GameObject clone = (GameObject)GameObject.Instantiate (behaviour.gameObject, Util.mainar.center);
+			GameObject clone = GameObject.Instantiate (behaviour.gameObject, Util.mainar.center);
 			CymeRioImageTargetBehaviour bh = clone.GetComponent<CymeRioImageTargetBehaviour>();
 			clone.SetActive (true);
 
@@ -257,7 +257,7 @@ namespace CymeRio
 				iconSprite.setIAResAction (ares);
 				bh.addEventOnceOnImageTargetFound (ares.OnImageTargetFound);
 				bh.addEventOnceOnImageTargetLost (ares.OnImageTargetLost);
-				bh.addEventOnceOnQRcodeFound(new OnQRcodeFound(ares.OnQRcodeTargetFound));
+				bh.addEventOnceOnQRcodeFound(ares.OnQRcodeTargetFound);
 			}
 			// hasZhuni false keeps LateUpdate from smoothing the clone, and hideSelfOnStart false
 			// stops its Start from deactivating it.

@@ -610,7 +610,7 @@ namespace CymeRio
 
         public GameObject newTracker(string name)
         {
-            GameObject res = GameObject.Instantiate(tackerPrefab, new Vector3(), Quaternion.identity) as GameObject;
+            GameObject res = GameObject.Instantiate(tackerPrefab, new Vector3(), Quaternion.identity);
             res.name = name;
             res.transform.parent = GameObject.FindGameObjectWithTag("Trackers").transform;
             return res;
@@ -618,21 +618,21 @@ namespace CymeRio
 
         public GameObject newImageTarget(string name, Transform parent)
         {
-            GameObject res = GameObject.Instantiate(imageTargetPrefab, new Vector3(), Quaternion.identity, parent) as GameObject;
+            GameObject res = GameObject.Instantiate(imageTargetPrefab, new Vector3(), Quaternion.identity, parent);
             res.name = name;
             return res;
         }
 
         public GameObject newImageARes(string name)
         {
-            GameObject res = GameObject.Instantiate(imageAResPrefab, new Vector3(), Quaternion.identity) as GameObject;
+            GameObject res = GameObject.Instantiate(imageAResPrefab, new Vector3(), Quaternion.identity);
             res.name = name;
             return res;
         }
 
         public GameObject newVideoARes(string name)
         {
-            GameObject res = GameObject.Instantiate(videoAResPrefab, new Vector3(), Quaternion.identity) as GameObject;
+            GameObject res = GameObject.Instantiate(videoAResPrefab, new Vector3(), Quaternion.identity);
             res.name = name;
             return res;
         }
@@ -640,7 +640,7 @@ namespace CymeRio
 
         public GameObject newSpritePrefab(GameObject parent, string name, int aResTypeCount)
         {
-            GameObject res = GameObject.Instantiate(ASpriteprefab, parent.transform) as GameObject;
+            GameObject res = GameObject.Instantiate(ASpriteprefab, parent.transform);
             res.name = name;
             res.transform.position = new Vector3(aResTypeCount * 0.18f, 0.01f, 0);
             return res;
