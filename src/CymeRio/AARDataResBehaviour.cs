@@ -9,16 +9,16 @@ namespace CymeRio
         public override void OnImageTargetFound(CymeRioImageTargetBehaviour behaviour)
         {
 
-           string param = getCurrentItem().data;
-           if (string.IsNullOrEmpty(param)){
+           string data = getCurrentItem().data;
+           if (string.IsNullOrEmpty(data)){
                 return;
            }
-           if ( param.StartsWith("ardata://")){
-                string val = param.Substring(9);
-                if ( Util.loadedMap.Contains(val)){
+           if ( data.StartsWith("ardata://")){
+                string uid = data.Substring(9);
+                if ( Util.loadedMap.Contains(uid)){
                     return;
                 }
-                Util.getARData(val, null, null);
+                Util.getARData(uid, null, null);
                 Util.hint("成功识别资源", 3f);
                 Handheld.Vibrate();
             }

@@ -147,7 +147,7 @@ namespace CymeRio
 						// State 1 is a finished download: the path is recorded for later runs,
 						// then the scene is entered.
 						if (!Util.sceneAssetBundle.ContainsKey (res.name)) {
-								AssetBundle assetBundle0 = www.assetBundle;
+								AssetBundle bundle = www.assetBundle;
 							Util.sceneAssetBundle.Add (res.name, filepath);
 						}
 							if (useCommonProgress) {

@@ -103,9 +103,9 @@ namespace CymeRio
             Res res = this.video[this.videoIndex];
             if (!string.IsNullOrEmpty(res.param))
             {
-                JsonData jsonStr2Obj = Util.jsonStr2Obj(this.video[this.videoIndex].param);
-                JsonData jsonData = Util.PROP(jsonStr2Obj, "vr");
-                return jsonData != null;
+                JsonData param = Util.jsonStr2Obj(this.video[this.videoIndex].param);
+                JsonData vr = Util.PROP(param, "vr");
+                return vr != null;
             }
 
             return false;
@@ -121,12 +121,12 @@ namespace CymeRio
             Res res = this.video[this.videoIndex];
             if (!string.IsNullOrEmpty(res.param))
             {
-                JsonData jsonStr2Obj = Util.jsonStr2Obj(this.video[this.videoIndex].param);
-                JsonData jsonData = Util.PROP(jsonStr2Obj, "vr");
-                if (jsonData != null)
+                JsonData param = Util.jsonStr2Obj(this.video[this.videoIndex].param);
+                JsonData vr = Util.PROP(param, "vr");
+                if (vr != null)
                 {
-                    string str = Util.PSTR(jsonData, "type");
-                    Util.openVRVideo(str, res);
+                    string type = Util.PSTR(vr, "type");
+                    Util.openVRVideo(type, res);
                     return;
                 }
             }
@@ -257,8 +257,8 @@ namespace CymeRio
             Res res = this.video[this.videoIndex];
             if (!string.IsNullOrEmpty(res.param))
             {
-                JsonData jsonStr2Obj = Util.jsonStr2Obj(this.video[this.videoIndex].param);
-                return Util.PBOOL(jsonStr2Obj, "exit2dialog");
+                JsonData param = Util.jsonStr2Obj(this.video[this.videoIndex].param);
+                return Util.PBOOL(param, "exit2dialog");
             }
 
             return false;

@@ -361,11 +361,11 @@ namespace CymeRio
 			if (!hasZhuni) {
 				return;
 			}
-			Vector3 step1 = transform.localEulerAngles;
+			Vector3 euler = transform.localEulerAngles;
 
-			makeCorrectAngel(ref step1);
+			makeCorrectAngel(ref euler);
 			float yOffset = this.transform.localPosition.y;
-			cur = new Vector4 (step1.x, step1.y, step1.z, yOffset);
+			cur = new Vector4 (euler.x, euler.y, euler.z, yOffset);
 			
 			enqueAndGetAvg(cur, out avg);
 			Vector4 newcur;
@@ -379,8 +379,8 @@ namespace CymeRio
 			}
 
 			transform.localEulerAngles = new Vector3 (newcur.x, newcur.y, newcur.z);
-			Vector3 step2 = transform.localPosition;
-			transform.localPosition = new Vector3 (step2.x, newcur.w, step2.z);
+			Vector3 pos = transform.localPosition;
+			transform.localPosition = new Vector3 (pos.x, newcur.w, pos.z);
 
 			prev = newcur;
 		}
