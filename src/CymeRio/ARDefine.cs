@@ -14,8 +14,7 @@ namespace CymeRio
 
         public float getX()
         {
-            float x = 1.0f;
-            return x;
+            return 1.0f;
         }
 
         public float getZ()
@@ -23,8 +22,7 @@ namespace CymeRio
             // X is fixed at 1, so Z is the negative height-to-width ratio; a 600-high, 800-wide
             // image gives -0.75. The 1.0f factor avoids integer division, and a width of 0 yields
             // infinity or NaN.
-            float m = -(1.0f * height / width);
-            return m;
+            return -(1.0f * height / width);
         }
 
         public override string ToString()

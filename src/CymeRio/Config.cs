@@ -190,7 +190,6 @@ namespace CymeRio
         public static void loadMask()
         {
             string path = getLocalConfigPath()+"/curMcht.txt";
-            FileInfo f = new FileInfo(path);
             string s = string.Empty;
             //从文件当中读取数据
             if(Util.loadFromFile(path, out s)){
@@ -245,7 +244,6 @@ namespace CymeRio
         //从文件加载userConfig
         public static void loadUserConfig(){
             string path = getLocalConfigPath()+"/config.db";
-            FileInfo f = new FileInfo(path);
             string s = string.Empty;
             //从文件当中读取数据
             if(Util.loadFromFile(path, out s)){
@@ -303,8 +301,7 @@ namespace CymeRio
         public static string GetAddressIP()
         {
             //获取本地的IP地址
-            string AddressIP = "";
-            return AddressIP;
+            return "";
         }
 
     }

@@ -254,8 +254,7 @@ namespace CymeRio
             irb.videoIndex = 0;
             irb.video = a.video;
 
-            Vector3 v3 = new Vector3(1f, 1f, 1f);
-            gameObject.transform.localScale = v3;
+            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
         }
 
         public void makeAWebRes(int aResTypeCount, A a, string rfilepath, RImage r, GameObject target, CymeRioImageTargetBehaviour targetbh)
@@ -502,7 +501,6 @@ namespace CymeRio
             {
                 return;
             }
-            int urlAndVersionHashCode = Util.GetHashCode(r.url + r.version);
             if( Util.uidMap.Contains(r.uid) ){
                 return;
             }
@@ -578,8 +576,8 @@ namespace CymeRio
                     }
 
                     targetbh.Bind(maintrackerbh);
-                    AREntry aEntry1 = new AREntry(r.uid, r.uid, maintrackerbh, targetbh, a);
-                    Util.uidMap.put(aEntry1.uid, aEntry1);
+                    AREntry entry = new AREntry(r.uid, r.uid, maintrackerbh, targetbh, a);
+                    Util.uidMap.put(entry.uid, entry);
                 }
                 if (cb != null)
                 {
