@@ -213,15 +213,15 @@ namespace CymeRio
             Res res = a.image[0];
 
             //资源本身的AR
-            GameObject gameObject = newImageARes(res.name);
+            GameObject resObj = newImageARes(res.name);
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "image", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = imageSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            AImageResBehaviour irb = gameObject.GetComponent<AImageResBehaviour>();
+            AImageResBehaviour irb = resObj.GetComponent<AImageResBehaviour>();
             irb.itemIndex = 0;
             irb.items = a.image;
             irb.setRImage(r);
@@ -236,16 +236,16 @@ namespace CymeRio
             Res res = a.video[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 newVideoARes(res.name);
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "video", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = videoSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            AVideoResBehaviour irb = gameObject.GetComponent<AVideoResBehaviour>();
+            AVideoResBehaviour irb = resObj.GetComponent<AVideoResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -254,7 +254,7 @@ namespace CymeRio
             irb.videoIndex = 0;
             irb.video = a.video;
 
-            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+            resObj.transform.localScale = new Vector3(1f, 1f, 1f);
         }
 
         public void makeAWebRes(int aResTypeCount, A a, string rfilepath, RImage r, GameObject target, CymeRioImageTargetBehaviour targetbh)
@@ -262,17 +262,17 @@ namespace CymeRio
             Res res = a.web[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "web", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = webSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            AWebResBehaviour irb = gameObject.AddComponent<AWebResBehaviour>();
+            AWebResBehaviour irb = resObj.AddComponent<AWebResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -287,17 +287,17 @@ namespace CymeRio
             Res res = a.tel[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "tel", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = telSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            ATelResBehaviour irb = gameObject.AddComponent<ATelResBehaviour>();
+            ATelResBehaviour irb = resObj.AddComponent<ATelResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -312,17 +312,17 @@ namespace CymeRio
             Res res = a.audio[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "audio", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = audioSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            AAudioResBehaviour irb = gameObject.AddComponent<AAudioResBehaviour>();
+            AAudioResBehaviour irb = resObj.AddComponent<AAudioResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -337,17 +337,17 @@ namespace CymeRio
             Res res = a.text[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "text", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = textSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            ATextResBehaviour irb = gameObject.AddComponent<ATextResBehaviour>();
+            ATextResBehaviour irb = resObj.AddComponent<ATextResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -362,17 +362,17 @@ namespace CymeRio
             Res res = a.map[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "map", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = mapSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            AMapResBehaviour irb = gameObject.AddComponent<AMapResBehaviour>();
+            AMapResBehaviour irb = resObj.AddComponent<AMapResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -387,17 +387,17 @@ namespace CymeRio
             Res res = a.url[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "url", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = urlSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            AUrlResBehaviour irb = gameObject.AddComponent<AUrlResBehaviour>();
+            AUrlResBehaviour irb = resObj.AddComponent<AUrlResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -412,17 +412,17 @@ namespace CymeRio
             Res res = a.assetbundle[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "assetbundle", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = assetBundleSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            AAssetBundleResBehaviour irb = gameObject.AddComponent<AAssetBundleResBehaviour>();
+            AAssetBundleResBehaviour irb = resObj.AddComponent<AAssetBundleResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -430,9 +430,9 @@ namespace CymeRio
             irb.setRImage(r);
             irb.itemIndex = 0;
             irb.items = a.assetbundle;
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-            gameObject.transform.localScale = Vector3.one;
+            resObj.transform.localPosition = Vector3.zero;
+            resObj.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            resObj.transform.localScale = Vector3.one;
         }
 
         public void makeAUnity3DRes(int aResTypeCount, A a, string rfilepath, RImage r, GameObject target, CymeRioImageTargetBehaviour targetbh)
@@ -440,17 +440,17 @@ namespace CymeRio
             Res res = a.unity3d[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             //Res的图标
             GameObject iconObj = newSpritePrefab(target, "unity3d", aResTypeCount);
             iconObj.GetComponent<SpriteRenderer>().sprite = unity3dSprite;
             IconSpriteBehaviour irab = iconObj.GetComponent<IconSpriteBehaviour>();
-            gameObject.transform.parent = iconObj.transform;
+            resObj.transform.parent = iconObj.transform;
 
-            AUnity3dResBehaviour irb = gameObject.AddComponent<AUnity3dResBehaviour>();
+            AUnity3dResBehaviour irb = resObj.AddComponent<AUnity3dResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
@@ -458,9 +458,9 @@ namespace CymeRio
             irb.setRImage(r);
             irb.itemIndex = 0;
             irb.items = a.unity3d;
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-            gameObject.transform.localScale = Vector3.one;
+            resObj.transform.localPosition = Vector3.zero;
+            resObj.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            resObj.transform.localScale = Vector3.one;
         }
 
         public void makeAARdataRes(int aResTypeCount, A a, string rfilepath, RImage r, GameObject target, CymeRioImageTargetBehaviour targetbh)
@@ -468,19 +468,19 @@ namespace CymeRio
             Res res = a.ardata[0];
 
             //资源本身的AR
-            GameObject gameObject =
+            GameObject resObj =
                 new GameObject(res.name);
-            gameObject.transform.localPosition = Vector3.zero;
+            resObj.transform.localPosition = Vector3.zero;
 
             GameObject rtarget = new GameObject("ardata");
             rtarget.transform.localPosition = Vector3.zero;
             rtarget.transform.parent = target.transform;
 
-            gameObject.transform.parent = rtarget.transform;
+            resObj.transform.parent = rtarget.transform;
 
 
             targetbh.foundmode = FoundMode.fast;
-            AARDataResBehaviour irb = gameObject.AddComponent<AARDataResBehaviour>();
+            AARDataResBehaviour irb = resObj.AddComponent<AARDataResBehaviour>();
             targetbh.addEventOnceOnImageTargetFound(irb.OnImageTargetFound);
             targetbh.addEventOnceOnImageTargetLost(irb.OnImageTargetLost);
             targetbh.addEventOnceOnQRcodeFound(irb.OnQRcodeTargetFound);
