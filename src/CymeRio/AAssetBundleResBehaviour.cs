@@ -398,7 +398,7 @@ namespace CymeRio
         private void slamReShow()
         {
            
-            GameObject oldObject = Util.mainar.slamSceneTacker;
+            GameObject trackerObject = Util.mainar.slamSceneTacker;
             Util.mainar.imgTacker.StopTrack();
            
             //一个主识别图只能绑一个slam识别物
@@ -408,7 +408,7 @@ namespace CymeRio
                 DestroyImmediate(arSceneBaseBehaviour);
             }
 
-            arSceneBaseBehaviour = oldObject.AddComponent<ARSceneTrackerBehaviour>();
+            arSceneBaseBehaviour = trackerObject.AddComponent<ARSceneTrackerBehaviour>();
 
             arSceneBaseBehaviour.Bind(ARBuilder.Instance.CameraDeviceBehaviours[0]);
             arSceneBaseBehaviour.StartTrack();

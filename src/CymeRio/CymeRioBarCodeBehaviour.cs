@@ -183,13 +183,13 @@ namespace CymeRio{
 				}
 			}else if(text.StartsWith("WIFI:T:")){
 				
-				var at = text.Split(new string[]{";"},StringSplitOptions.None);
+				var fields = text.Split(new string[]{";"},StringSplitOptions.None);
 				
 				pwd = string.Empty;
 				ssid = string.Empty;
 				type = string.Empty;
 				
-				foreach(var t in at){
+				foreach(var t in fields){
 					if(t.StartsWith("P:")){
 						pwd =t.Substring(2).Replace("\"",string.Empty);
 					}else if(t.StartsWith("S:")){

@@ -590,7 +590,7 @@ namespace CymeRio
 
         public int getAllResCount(params List<Res>[] ress)
         {
-            int cc = 0;
+            int count = 0;
             if (ress != null)
             {
                 foreach (var rs in ress)
@@ -599,10 +599,10 @@ namespace CymeRio
                     {
                         continue;
                     }
-                    cc += rs.Count;
+                    count += rs.Count;
                 }
             }
-            return cc;
+            return count;
         }
 
 
