@@ -267,7 +267,7 @@ public class Device : MonoBehaviour {
             else
             {
                 CymeRio.Util.logText("QR post u:" + uid);
-                CymeRio.Util.post("/show/app/scan/getARData", new bu<string>(uid), new CymeRio.Util.CallBackFunc(
+                CymeRio.Util.post("/show/app/scan/getARData", new { uid }, new CymeRio.Util.CallBackFunc(
                   (int state, string txtResult, JsonData data) =>
                   {
                       if (state == 1)
@@ -341,11 +341,11 @@ public class Device : MonoBehaviour {
     }
     private static System.Object mockParam()
     {
-        return new bx<string, bw<string, string, string, bool, string, string, string>>(
-                "launchParam", new bw<string, string, string, bool, string, string, string>(
-                    "wex5", "sx", string.Empty, CymeRio.Config.isdebug, "00000000000000000000000000000000", string.Empty,CymeRio.Config.showSvrBase
-                    )
-                );
+        return new {
+                action = "launchParam", data = new {
+                    launcher = "wex5", app = "sx", useruid = string.Empty, isdebug = CymeRio.Config.isdebug, sessionid = "00000000000000000000000000000000", ruid = string.Empty, showSvrBase = CymeRio.Config.showSvrBase
+                    }
+                };
     }
 
     public static string mockAndroidReturn(string data)

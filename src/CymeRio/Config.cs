@@ -196,7 +196,7 @@ namespace CymeRio
             if(Util.loadFromFile(path, out s)){
                 curMcht = s;
 
-                bs<string> bse = new bs<string>(curMcht);
+                var bse = new { mcht = curMcht };
 
                 // The callback runs later. It needs state 1, then parses the raw text rather than
                 // the supplied data, and needs a state of "ok" before it reads data.mask.
@@ -229,7 +229,7 @@ namespace CymeRio
         public static void saveUserConfig(){
             string path = getLocalConfigPath()+"/config.db";
             //保存字典对象 Dictionary
-            string text = JsonMapper.ToJson(new bt<string,string>(useruid,sessionid));
+            string text = JsonMapper.ToJson(new { useruid, sessionid });
             Util.logText("saveUserConfig");
             //初始化测试对象
             if (Util.saveToFile(path, text))

@@ -145,7 +145,7 @@ namespace CymeRio
         public void getTestData()
         {
             Config.gatewayMac = "88-25-93-BA-DB-3A";
-            Util.post("/show/app/scan/getARData4User", new bz<string, string, string>("1612130010100000001", Config.gatewayMac, "ios"), (state, text, data) =>
+            Util.post("/show/app/scan/getARData4User", new { useruid = "1612130010100000001", gatewayMac = Config.gatewayMac, platform = "ios" }, (state, text, data) =>
             {
                 if (state == 1)
                 {

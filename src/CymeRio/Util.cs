@@ -333,12 +333,12 @@ namespace CymeRio {
         }
 
         public static void getARData4Common() {
-            post("/show/app/scan/getARData4Common", new bu<string>(Config.appCommonUID), onARData(Config.appCommonUID, null));
+            post("/show/app/scan/getARData4Common", new { uid = Config.appCommonUID }, onARData(Config.appCommonUID, null));
         }
 
         public static void getARData4User(string useruid) {
             if (string.IsNullOrEmpty(useruid)) return;
-            post("/show/app/scan/getARData4User", new bz<string, string, string>(useruid, Config.gatewayMac, "android"), onARData(useruid, null));
+            post("/show/app/scan/getARData4User", new { useruid, gatewayMac = Config.gatewayMac, platform = "android" }, onARData(useruid, null));
         }
 
         // kept under its own key, so it does not replace the user's markers in Config.local_ARData
