@@ -138,8 +138,7 @@ public class Winners : MonoBehaviour {
 
                     return;
                 }
-                System.Random r = random;
-                win = r.Next(0, 50000);
+                win = random.Next(0, 50000);
                 // The first-prize band shrinks with stock: with Cfirst at 200, draws 0 to 200 hit
                 // (201 values); at 10 left, only 0 to 10.
                 if (win <= Cfirst && Cfirst > 0)
@@ -235,8 +234,7 @@ public class Winners : MonoBehaviour {
 
                 return;
             }
-            System.Random r = random;
-            win = r.Next(0, 1000);
+            win = random.Next(0, 1000);
             // The draw is never negative, so only a draw of 0 (1 in 1000) can give first prize.
             if (win <= 0 && Bfirst > 0)
             {
@@ -347,10 +345,9 @@ public class Winners : MonoBehaviour {
 
                 return;
             }
-            System.Random r = random;
             // Mode D has no stock, so every draw gives a tier. Draw 0 (1 in 10) adds 10, draws 1
             // to 5 (5 in 10) add 1, and draws 6 to 9 (4 in 10) give tier 3 and add nothing.
-            win = r.Next(0, 10);
+            win = random.Next(0, 10);
             if (win == 0)
             {
 
@@ -385,10 +382,9 @@ public class Winners : MonoBehaviour {
 
                 return;
             }
-            System.Random r = random;
             // The odds are 1% for tier 1 and 19% for tier 2. Tiers 3 and 4 get 20% each, and tier
             // 5 gets 40%. Each outcome also increments its own counter.
-            win = r.Next(0, 100);
+            win = random.Next(0, 100);
             if (win == 0)
             {
 
@@ -441,11 +437,10 @@ public class Winners : MonoBehaviour {
 
                 if (hour >= 8 && hour < 9)
                 {
-                    System.Random r = random;
                     // From 08:00 the draw is 0 to 9999. Draw 0 gives first prize, 1 to 10 give
                     // second, and 5000 to 9999 give third. Draws 11 to 4999 lose. A draw of 5 with
                     // Asecond at 0 wins nothing.
-                    win = r.Next(0, 10000);
+                    win = random.Next(0, 10000);
 
                     if (win == 0 && Afirst > 0)
                     {
@@ -470,11 +465,10 @@ public class Winners : MonoBehaviour {
 
                 if (hour >= 9 && hour < 18)
                 {
-                    System.Random r = random;
                     // From 09:00 to 17:59 the draw is 0 to 999. A draw of 1 to 10 with Asecond
                     // empty still meets the next test, so it becomes a third prize. In this band
                     // every nonzero draw wins while third stock lasts.
-                    win = r.Next(0, 1000);
+                    win = random.Next(0, 1000);
 
                     if (win == 0 && Afirst > 0)
                     {
