@@ -117,12 +117,12 @@ public class Media : MonoBehaviour {
                 {
                     // Progress reports are ignored, and a failure (state 2) leaves the renderer's
                     // material unchanged.
-                    if (state == 5)
+                    if (state == CymeRio.DownloadImage.STATE.LOADING)
                     {
                         //loading中...
                         return;
                     }
-                    if (state == 1)
+                    if (state == CymeRio.DownloadImage.STATE.SUCCESS)
                     {//成功
                         // Reloads the cached file from disk in a coroutine on this component.
                         StartCoroutine(wwwload(index, filepath, myimg.url, myimg.version));
@@ -227,20 +227,19 @@ public class Media : MonoBehaviour {
             if (ms[k].name == picMaterialName + " (Instance)")
             {
                 Vector3 vecScale = rend.transform.localScale;
-                Texture t = txt;
                 // Landscape or square textures keep x and derive y; portrait ones keep y and
                 // derive x. For example, 800x600 with x 1 and rate 1 gives y 0.75.
-                if (t.width >= t.height)
+                if (txt.width >= txt.height)
                 {
                     float x = vecScale.x;
-                    float y = x * t.height * prefabPicWidthHeightRate / (t.width * 1f);
+                    float y = x * txt.height * prefabPicWidthHeightRate / (txt.width * 1f);
                     rend.transform.localScale = new Vector3(x, y, vecScale.z);
                 }
                 else
                 {
 
                     float y = vecScale.y;
-                    float x = y * t.width / (t.height * prefabPicWidthHeightRate * 1f);
+                    float x = y * txt.width / (txt.height * prefabPicWidthHeightRate * 1f);
                     rend.transform.localScale = new Vector3(x, y, vecScale.z);
                 }
 
@@ -384,7 +383,7 @@ public class Media : MonoBehaviour {
                 // started produces no callbacks.
                 if (www.progress > 0)
                 {
-                    cb(index, 5, filePath, www, useCached, www.progress, oriurl);
+                    cb(index, CymeRio.DownloadImage.STATE.LOADING, filePath, www, useCached, www.progress, oriurl);
                 }
             }
             yield return 0;
@@ -393,7 +392,7 @@ public class Media : MonoBehaviour {
         // A final progress report at 1 comes before the result callback, on success and on error
         // alike.
         if (cb != null)
-            cb(index, 5, filePath, www, useCached, 1, oriurl);
+            cb(index, CymeRio.DownloadImage.STATE.LOADING, filePath, www, useCached, 1, oriurl);
 
         yield return www;
 
@@ -413,7 +412,7 @@ public class Media : MonoBehaviour {
             }
 
             if (cb != null)
-                cb(index, 1, filePath, www, useCached, 1, oriurl);
+                cb(index, CymeRio.DownloadImage.STATE.SUCCESS, filePath, www, useCached, 1, oriurl);
         }
         else
         {
@@ -423,7 +422,7 @@ public class Media : MonoBehaviour {
                 File.Delete(filePath);
             Debug.Log("WWW ERROR " + www.error);
             if (cb != null)
-                cb(index, 2, filePath, www, useCached, 1, oriurl);
+                cb(index, CymeRio.DownloadImage.STATE.FAIL, filePath, www, useCached, 1, oriurl);
         }
         www.Dispose();
     }
