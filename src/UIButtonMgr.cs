@@ -609,7 +609,7 @@ public class UIButtonMgr : MonoBehaviour
     {
         Util.startRecScreen((int state) =>
         {
-            if (state == 1)
+            if (state == Util.DONE_COMPLETE)
             {
                 StartCoroutine(_doStartRec());
             }
@@ -635,7 +635,7 @@ public class UIButtonMgr : MonoBehaviour
     {
         Util.stopRecScreen((int state) =>
         {
-            if (state == 1)
+            if (state == Util.DONE_COMPLETE)
             {
                 recing = false;
                 setRecButtonState();
@@ -927,7 +927,7 @@ public class UIButtonMgr : MonoBehaviour
 
         Util.getFileByCache (null, 0, img.url, img.version, img.expireHours, (int index, int state, string filepath, WWW www, bool useCached, float percent, string oriurl) =>
         {
-            if (state == Util.DONE_COMPLETE)
+            if (state == DownloadImage.STATE.SUCCESS)
             {
 
                 instance.StartCoroutine(wwwload(imgp, img.name, filepath, img.url, img.version));
@@ -964,7 +964,7 @@ public class UIButtonMgr : MonoBehaviour
 
     static void afterLoadTexture(GameObject imgp)
     {
-        MeshRenderer render = imgp.GetComponent<MeshRenderer>().GetComponent<MeshRenderer>();
+        MeshRenderer render = imgp.GetComponent<MeshRenderer>();
         render.enabled = true;
     }
     #endregion
