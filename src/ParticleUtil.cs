@@ -24,7 +24,7 @@ public class ParticleUtil : MonoBehaviour
         if (string.IsNullOrEmpty(ruid))return;
 
         JsonData data = CymeRio.Util.jsonStr2Obj(paramstr);
-        data = CymeRio.Util.PROP(data, "particle") as JsonData;
+        data = CymeRio.Util.PROP(data, "particle");
 
         bool hasParticle = CymeRio.Util.PBOOL(data, "hasparticle");
         if (!hasParticle) return;
@@ -48,9 +48,9 @@ public class ParticleUtil : MonoBehaviour
         bool isnewpos = CymeRio.Util.PBOOL(d, "newpos");
         float duration = CymeRio.Util.PFLOAT(d, "duration");
 
-        JsonData p = CymeRio.Util.PROP(d, "position") as JsonData;
-        JsonData r = CymeRio.Util.PROP(d, "rotation") as JsonData;
-        JsonData s = CymeRio.Util.PROP(d, "scale") as JsonData;
+        JsonData p = CymeRio.Util.PROP(d, "position");
+        JsonData r = CymeRio.Util.PROP(d, "rotation");
+        JsonData s = CymeRio.Util.PROP(d, "scale");
 
         ParticleSystem clone = null;
 

@@ -182,7 +182,7 @@ public class ReUserController : MonoBehaviour {
             };
             var ret = new {
                 state = "ok",
-                data = (object)data
+                data = data
             };
             result = JsonMapper.ToJson(ret);
         }
@@ -251,7 +251,7 @@ public class ReUserController : MonoBehaviour {
             var ret = new
             {
                 state = "ok",
-                data = (object)data
+                data = data
             };
             result = JsonMapper.ToJson(ret);
         }

@@ -22,7 +22,7 @@ public class SlamActive : MonoBehaviour {
 	void StartSLAM() {
 		qrScanner.StopScan ();
 		imgTracker.StopTrack ();
-		arSceneBaseBehaviour = slamTracker.AddComponent<ARSceneTrackerBehaviour>() as ARSceneTrackerBehaviour;
+		arSceneBaseBehaviour = slamTracker.AddComponent<ARSceneTrackerBehaviour>();
 		arSceneBaseBehaviour.Bind (EasyAR.ARBuilder.Instance.CameraDeviceBehaviours [0]);
 		arSceneBaseBehaviour.StartTrack ();
 		makeSceneOject ();
