@@ -24,13 +24,11 @@ public class AdapterJoystick : MonoBehaviour
     {
         if (Screen.width > Screen.height)
         {
-            Vector2 referenceResolution = new Vector2(1334, 750);
-            scaler.referenceResolution = referenceResolution;
+            scaler.referenceResolution = new Vector2(1334, 750);
         }
         else
         {
-            Vector2 referenceResolution = new Vector2(750, 1334);
-            scaler.referenceResolution = referenceResolution;
+            scaler.referenceResolution = new Vector2(750, 1334);
         }
         changed = false;
     }
