@@ -267,7 +267,7 @@ public class Device : MonoBehaviour {
             else
             {
                 CymeRio.Util.logText("QR post u:" + uid);
-                CymeRio.Util.post("/show/app/scan/getARData", new { uid }, new CymeRio.Util.CallBackFunc(
+                CymeRio.Util.post("/show/app/scan/getARData", new { uid },
                   (int state, string txtResult, JsonData data) =>
                   {
                       if (state == 1)
@@ -285,8 +285,7 @@ public class Device : MonoBehaviour {
                               }, false);
                           }
                       }
-                  }
-              ), false);
+                  }, false);
             }
         }
     }
