@@ -1,4 +1,8 @@
-// BasketBall.Shooter: holds a ball, charges while pressed, throws on release.
+/*
+ * While the game is not over, holds a ball made from ballPrefab in front of the camera, charges
+ * power while the button is held and throws the ball on release. After waitTime it goes back to
+ * Charging with a new ball.
+ */
 using System.Collections;
 using UnityEngine;
 
