@@ -75,14 +75,14 @@ namespace DownGame
 
                     if (rana == 0)
                     {
-                        GameObject p = Instantiate(down, down.transform.position, down.transform.rotation) as GameObject;
+                        GameObject p = Instantiate(down, down.transform.position, down.transform.rotation);
                         p.SetActive(true);
                         p.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 
                     }
                     if (rana == 1)
                     {
-                        GameObject p = Instantiate(up, up.transform.position, up.transform.rotation) as GameObject;
+                        GameObject p = Instantiate(up, up.transform.position, up.transform.rotation);
                         p.SetActive(true);
                         p.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
                     }
