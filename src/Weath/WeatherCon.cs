@@ -10,7 +10,7 @@ namespace Weath
 
         public GameObject[] weath;
         int year;
-        int mouth;
+        int month;
         int day;
         int hour;
         int Minute;
@@ -26,12 +26,12 @@ namespace Weath
         {
             System.DateTime now = System.DateTime.Now;
             year = now.Year;
-            mouth = now.Month;
+            month = now.Month;
             day = now.Day;
             hour = now.Hour;
             Minute = now.Minute;
 
-            Date.text = string.Format("{0:D4}/{1:D2}/{2:D2}", year, mouth, day);
+            Date.text = string.Format("{0:D4}/{1:D2}/{2:D2}", year, month, day);
             Clock.text = string.Format("{0:D2}:{1:D2}", hour, Minute);
         }
 
