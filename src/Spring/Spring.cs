@@ -28,7 +28,7 @@ namespace Spring
         /// <summary>
         /// Stays false until the intro wait finishes, blocking all input and checks.
         /// </summary>
-        bool star;
+        bool started;
         bool go = true;
         bool win;
         bool reset;
@@ -52,7 +52,7 @@ namespace Spring
             {
                 pos.Add(Cube[i].transform.position);
             }
-            star = true;
+            started = true;
         }
 
         IEnumerator ResetCube()
@@ -109,7 +109,7 @@ namespace Spring
         void Update()
         {
 
-            if (star == false)
+            if (started == false)
             {
                 return;
             }
