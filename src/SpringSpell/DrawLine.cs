@@ -1,8 +1,9 @@
 /*
  * Draws strokes on surfaces in layer 12. A press on such a surface creates a new LineRenderer
  * child, and a coroutine appends one vertex per frame at the point under the pointer while the
- * button is held and the pointer is on such a surface. Every stroke is kept in linesDrawn, which the delete methods use for undo and
- * clear. Starting a stroke sets SpringGame's material texture back to red.
+ * button is held and the pointer is on such a surface. Every stroke is kept in linesDrawn, which
+ * the delete methods use for undo and clear. Starting a stroke sets SpringGame's material
+ * texture back to red.
  */
 using System.Collections;
 using System.Collections.Generic;
