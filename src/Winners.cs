@@ -10,11 +10,11 @@
 using UnityEngine;
 public class Winners : MonoBehaviour {
     /// <summary>
-    /// Written only by SetWin from the local clock; GetWin combines year, mouth and day into an
+    /// Written only by SetWin from the local clock; GetWin combines year, month and day into an
     /// eight-digit year-month-day number.
     /// </summary>
     private int year;
-    private int mouth;
+    private int month;
     private int day;
     private int hour;
 
@@ -120,14 +120,14 @@ public class Winners : MonoBehaviour {
         {
             // Zero padding turns month 3 and day 7 into 03 and 07, so the integer sorts like the
             // calendar.
-            int DateTime = int.Parse(string.Format("{0:D4}{1:D2}{2:D2}", year, mouth, day));
-            if (DateTime >= CStarttime1 && DateTime <= CEndtime1)
+            int date = int.Parse(string.Format("{0:D4}{1:D2}{2:D2}", year, month, day));
+            if (date >= CStarttime1 && date <= CEndtime1)
             {
                 // B stays on after this call, so the B block below runs in this same call and in
                 // later ones.
                 B = true;
             }
-            if (DateTime >= CStarttime2 && DateTime <= CEndtime2)
+            if (date >= CStarttime2 && date <= CEndtime2)
             {
                 B = false;
                 Cindex++;
@@ -428,11 +428,11 @@ public class Winners : MonoBehaviour {
         }
         if (A == true)
         {
-            int DateTime = int.Parse(string.Format("{0:D4}{1:D2}{2:D2}", year, mouth, day));
+            int date = int.Parse(string.Format("{0:D4}{1:D2}{2:D2}", year, month, day));
 
             // Outside the date window mode A awards nothing. Hours before 8 and from 18 on match
             // neither band below.
-            if (AStTime <= DateTime && AEnTime >= DateTime)
+            if (AStTime <= date && AEnTime >= date)
             {
 
                 if (hour >= 8 && hour < 9)
@@ -505,7 +505,7 @@ public class Winners : MonoBehaviour {
         Minute = now.Minute;
         Sec = now.Second;
         year = now.Year;
-        mouth = now.Month;
+        month = now.Month;
         day = now.Day;
         hour = now.Hour;
         if (A == true)
